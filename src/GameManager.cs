@@ -1627,7 +1627,7 @@ public class GameManager : MonoBehaviour
     /// <returns></returns>
     private IEnumerator C_Undo()
     {
-        if(InputReady && inputManager.InputType == InputTypes.Swipe)
+        if(InputReady && inputManager.InputType == InputTypes.Idle)
         {
             // A "+" label means no undos are left. In that case time is paused and the buy prompt
             // is shown, and ResumeRewind restores the saved scale.

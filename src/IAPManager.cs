@@ -20,7 +20,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
     public void buyGoldFirstOption()
     {
-        if (gameManager.GameState == GameManager.GameStates.Prepare)
+        if (gameManager.GameState == GameManager.GameStates.MainMenu)
         {
             Buy750Gold();
         }
@@ -36,7 +36,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 
     public void buyGoldSecondOption()
     {
-        if (gameManager.GameState == GameManager.GameStates.Prepare)
+        if (gameManager.GameState == GameManager.GameStates.MainMenu)
         {
             Buy2500Gold();
         }

@@ -206,14 +206,14 @@ public class InputManager : MonoBehaviour {
 	}
 
 	public void SetUpDeadZone() {
-		if (skinManager.CurrentSkinData.SkinName != Skins.Ixsato) {
+		if (skinManager.CurrentSkinData.SkinName != Skins.Karasawa) {
 			// Swipes that start inside this horizontal band never count as vertical swaps. With
 			// the default skin it is the middle 30% of the screen, e.g. 378 to 702 px on a 1080 px
 			// screen.
 			deadZoneMin = Screen.width / 2 - Screen.width * 0.15f;
 			deadZoneMax = Screen.width / 2 + Screen.width * 0.15f;
 		} else {
-			// The Ixsato skin uses an off-centre band from 55% to 78% of the width instead.
+			// The Karasawa skin uses an off-centre band from 55% to 78% of the width instead.
 			deadZoneMin = Screen.width / 2 + Screen.width * 0.05f;
 			deadZoneMax = Screen.width / 2 + Screen.width * 0.28f;
 		}
@@ -843,11 +843,11 @@ public class InputManager : MonoBehaviour {
 		}
 
 		float fix = 1.4f;
-		if (skinManager.CurrentSkinData.SkinName == Skins.Ixsato) {
+		if (skinManager.CurrentSkinData.SkinName == Skins.Karasawa) {
 			fix = 2.8f;
 		}
 
-		// The label is placed left of the highest grouped tile. Ixsato uses a wider gap, and
+		// The label is placed left of the highest grouped tile. Karasawa uses a wider gap, and
 		// rectangles get an extra offset on every skin but Quavolia.
 		GroupValue.transform.localPosition = new Vector3 (highestTilePosition.x - (fix + offset), highestTilePosition.y, 0.25f); 
 	}

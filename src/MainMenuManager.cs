@@ -476,7 +476,7 @@ public class MainMenuManager : MonoBehaviour
             onSkin = data.lastSkin;
 
             skinManager.AnimalSkinData.Owned = data.AnimalUnlocked;
-            skinManager.IxsatoSkinData.Owned = data.IxsatoUnlocked;
+            skinManager.KarasawaSkinData.Owned = data.KarasawaUnlocked;
             skinManager.QuavoliaSkinData.Owned = data.QuavoliaUnlocked;
             skinManager.ObverenSkinData.Owned = data.ObverenUnlocked;
             skinManager.TelvarelSkinData.Owned = data.TelvarelUnlocked;
@@ -777,8 +777,8 @@ public class MainMenuManager : MonoBehaviour
                 data.AnimalUnlocked = true;
                 break;
 
-            case Skins.Ixsato:
-                data.IxsatoUnlocked = true;
+            case Skins.Karasawa:
+                data.KarasawaUnlocked = true;
                 break;
 
             case Skins.Quavolia:
@@ -1595,14 +1595,14 @@ public class MainMenuManager : MonoBehaviour
             skinManager.WireframeSkinData.Owned = true;
         }
 
-        if (TotalPlayerScore >= skinManager.DorvifenSkinData.Score)
+        if (TotalPlayerScore >= skinManager.KuehSkinData.Score)
         {
-            skinManager.DorvifenSkinData.Owned = true;
+            skinManager.KuehSkinData.Owned = true;
         }
 
-        if (TotalPlayerScore >= skinManager.ValtadorSkinData.Score)
+        if (TotalPlayerScore >= skinManager.RebekaSkinData.Score)
         {
-            skinManager.ValtadorSkinData.Owned = true;
+            skinManager.RebekaSkinData.Owned = true;
         }
     }
 

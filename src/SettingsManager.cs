@@ -297,6 +297,7 @@ public class SettingsManager : MonoBehaviour {
 	/// </summary>
 	public void ShowDebugPressed()
     {
+        debugTapCount++;
         if (debugTapCount >= 20)
         {
             showDebugOptions = true;

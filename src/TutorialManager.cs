@@ -303,7 +303,7 @@ public class TutorialManager : MonoBehaviour {
                 yield return StartCoroutine(C_EdgePrompt());
             }
             // Tall Numbers: Show group/edge prompts as needed
-            else if (gameManager.GameType == GameManager.GameTypes.RenreRixbers)
+            else if (gameManager.GameType == GameManager.GameTypes.Normal)
             {
                 // In the normal mode a hint is only shown once its countdown has reached 3.
                 if (!gameManager.GroupExist && mainMenuManager.GroupHintCountdown >= 3)
