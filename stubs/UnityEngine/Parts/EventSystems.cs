@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.EventSystems: the pointer-click interface the host calls directly.
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+
+    public class EventSystem : MonoBehaviour
+    {
+        public static EventSystem current { get; set; }
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+        public Vector2 position;
+        public InputButton button;
+        public int clickCount;
+        public GameObject pointerPress;
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+    }
+}
