@@ -25,12 +25,9 @@ namespace UnityEngine
         public static bool HasKey(string key) => store.ContainsKey(key);
         public static void DeleteKey(string key) { store.Remove(key); }
         public static void DeleteAll() { store.Clear(); }
-        public static void Save() { }
         public static void SetInt(string key, int value) { store[key] = value; }
-        public static void SetFloat(string key, float value) { store[key] = value; }
         public static void SetString(string key, string value) { store[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) => store.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => store.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => store.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
     }
 

@@ -17,8 +17,6 @@ namespace UnityEngine
         public Color backgroundColor = Color.black;
 
         public float aspect => Screen.width / (float)Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         // The active camera tagged "MainCamera".
         public static Camera main

@@ -20,12 +20,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
         public Vector2 position;
-        public InputButton button;
-        public int clickCount;
-        public GameObject pointerPress;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }

@@ -29,8 +29,7 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public Material material;
-        public bool raycastTarget = true;
-        public RectTransform rectTransform => transform as RectTransform ?? GetComponent<RectTransform>();
+        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class MaskableGraphic : Graphic { }
@@ -50,10 +49,7 @@ namespace UnityEngine.UI
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
     }
 
-    public class Mask : MonoBehaviour
-    {
-        public bool showMaskGraphic = true;
-    }
+    public class Mask : MonoBehaviour { }
 
     public class Selectable : MonoBehaviour
     {
