@@ -419,6 +419,7 @@ public class MainMenuManager : MonoBehaviour
             UpdateUndo(3);
             SaveUndoAmount();
             GetComponent<SettingsManager>().OverrideSound(true);
+            SaveSoundSetting();
             SavedShapes.Clear();
             SavedShapes.Add(data.shape1);
             SavedShapes.Add(data.shape2);
@@ -1551,7 +1552,7 @@ public class MainMenuManager : MonoBehaviour
         By.color = skinManager.CurrentSkinData.TitleColor;
         LeftArrow.color = skinManager.CurrentSkinData.TitleColor;
         RightArrow.color = skinManager.CurrentSkinData.TitleColor;
-        Page.text = (onSkin + 1).ToString() + " / 10";
+        Page.text = (onSkin + 1).ToString() + " / " + skinManager.SkinOrder.Length;
         Title.text = skinManager.CurrentSkinData.Title.ToUpper();
         Author.text = skinManager.CurrentSkinData.Author.ToUpper();
         Social.text = skinManager.CurrentSkinData.Social.ToUpper();
