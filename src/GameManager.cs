@@ -669,9 +669,10 @@ public class GameManager : MonoBehaviour
                     GameTile gameTileChild = subGameTile.GetComponent<GameTile>();
                     subGameTile.transform.parent = tile.transform;
                     subGameTile.transform.localEulerAngles = Vector3.zero;
-                    gameTileChild.SetChildGroup(tile);
                     gameTileChild.skinManager = this.skinManager;
                     gameTileChild.audioManager = this.audioManager;
+                    gameTileChild.SetTileValue(values[i]);
+                    gameTileChild.SetChildGroup(tile);
 
                     // Adding to the tile value
                     parentTileCount++;
@@ -2761,7 +2762,7 @@ public class GameManager : MonoBehaviour
     /// <returns></returns>
     public GameObject GetGroupChild(GameObject tile)
     {
-        Transform[] allChild = tile.GetComponentsInChildren<Transform>();
+        Transform[] allChild = tile.GetComponentsInChildren<Transform>(true);
 
         foreach(Transform child in allChild)
         {
