@@ -196,7 +196,7 @@ public static class SkinBuilder
         tile.TileHeight = 1.25f;
         tile.TileCount = 1f;
 
-        for (int l = 1; l <= 4; l++) TilePart("Level" + l, go, l == 1).AddComponent<Animator>();
+        for (int l = 1; l <= 4; l++) TilePart("Level" + l, go, l == 1).AddComponent<Animator>().gameObject.AddComponent<TileAnimations>();
         for (int l = 1; l <= 4; l++) TilePart("Level" + l + "Selection", go, false);
         // Stays active (grouping looks it up among active children) but shows nothing until grouped.
         TilePart("Level1Group", go, true).GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);

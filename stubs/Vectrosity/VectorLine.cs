@@ -18,7 +18,9 @@ namespace Vectrosity
         public float lineWidth;
         public LineType lineType;
         public Joins joins;
-        public Color color = Color.white;
+        // The line's colour is that of the Graphic its object carries, so alpha tweens on the object fade it.
+        public Color color { get => graphic.color; set => graphic.color = value; }
+        Graphic graphic;
         public int layer;
         public RectTransform rectTransform;
 
@@ -50,6 +52,7 @@ namespace Vectrosity
             var line = new GameObject(lineName, typeof(RectTransform));
             rectTransform = line.GetComponent<RectTransform>();
             rectTransform.SetParent(canvas.transform, false);
+            graphic = line.AddComponent<Graphic>();
         }
 
         public void Draw() { }
