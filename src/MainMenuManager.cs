@@ -379,6 +379,7 @@ public class MainMenuManager : MonoBehaviour
             yield return new WaitForSeconds(2f);
             MenuInputReadyOverride = true;
             SkinSwap(2);
+            yield return new WaitForSeconds(.75f);
             LockSkin(true);
             yield return new WaitForSeconds(2f);
             LeanTween.scale(PlayButtonScoreLocked, new Vector2(0, 1.179862f), .25f);
@@ -691,6 +692,7 @@ public class MainMenuManager : MonoBehaviour
         FileStream file = File.Open(Application.persistentDataPath + saveFileLocation, FileMode.Open);
 
         data.swipeTutorialComplete = true;
+        SwipeTutorialComplete = true;
 
         bf.Serialize(file, data);
         file.Close();
@@ -702,6 +704,7 @@ public class MainMenuManager : MonoBehaviour
         FileStream file = File.Open(Application.persistentDataPath + saveFileLocation, FileMode.Open);
 
         data.firstUnlockTutorialComplete = true;
+        FirstUnlockTutorialComplete = true;
 
         bf.Serialize(file, data);
         file.Close();

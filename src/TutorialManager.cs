@@ -328,6 +328,7 @@ public class TutorialManager : MonoBehaviour {
                 break;
             }
             HintInProgress = false;
+            yield return null;
         }
         yield break;
     }
