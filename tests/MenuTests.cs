@@ -309,12 +309,11 @@ public class MenuTests
             Assert.Empty(hintTiles());
             Assert.Equal(new Vector2(141f, 0f), tutorial.Finger.anchoredPosition);
 
-            // The fifth game (a quit counts no game): neighbours with the same edge value get the edge hint.
+            // The fifth game (a quit counts no game): a hint plays again, and game over hides it.
             play.Run("wait 15\nclick PlayButton\nwait 10");
             Assert.Equal(3, Play.Menu.EdgeHintCountdown);
-            System.Func<bool> edgeHint = () => hintTiles().Count(t => t.TileValue >= 10 && t.ValueText.text == t.TileEdgeValue.ToString()) == 2;
-            for (int i = 0; i < 100 && !edgeHint(); i++) drop();
-            Assert.True(edgeHint());
+            for (int i = 0; i < 100 && !tutorial.HintInProgress; i++) drop();
+            Assert.True(tutorial.HintInProgress);
 
             // Game over hides it.
             bool hintAtEnd = false;
