@@ -6,14 +6,6 @@ using Xunit;
 /// <summary>G1 first launch and G2 a normal game, played through the player's driver.</summary>
 public class FirstGameTests
 {
-    /// <summary>Twenty presses on ShowDebug, then SkipTutorial: a player past the tutorials.</summary>
-    internal static void SkipTutorials(Play play)
-    {
-        play.Run("wait 8");
-        for (int i = 0; i < 20; i++) play.Driver.Command("click ShowDebug");
-        play.Run("wait 1\nclick SkipTutorial\nwait 10");
-    }
-
     /// <summary>The tower the game should reach when a tile of the given value lands on it.</summary>
     static List<float> Merged(IEnumerable<float> tower, float dropped)
     {
@@ -68,7 +60,7 @@ public class FirstGameTests
     {
         using (Play play = new Play())
         {
-            SkipTutorials(play);
+            play.SkipTutorials();
             play.Run("click PlayButton\nwait 10");
             GameManager game = Play.Game;
             Assert.Equal(GameManager.GameTypes.Normal, game.GameType);

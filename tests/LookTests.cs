@@ -16,9 +16,7 @@ public class LookTests
     {
         Play play = new Play();
         if (errors != null) Console.SetError(errors);
-        play.Run("wait 8");
-        for (int i = 0; i < 20; i++) play.Driver.Command("click ShowDebug");
-        play.Run("click SkipTutorial\nwait 10");
+        play.SkipTutorials();
         for (int i = 0; i < 20; i++) play.Driver.Command("click ShowDebug");
         for (int i = 0; i < 3; i++) play.Run("click AddGold\nclick AddScore\nwait 2");
         int index = Array.IndexOf(Play.Find<SkinManager>().SkinOrder, skin);

@@ -40,6 +40,14 @@ public class Play : IDisposable
         return Driver.Show();
     }
 
+    /// <summary>Twenty presses on ShowDebug, then SkipTutorial: a player past the tutorials, back in the menu.</summary>
+    public void SkipTutorials()
+    {
+        Run("wait 8");
+        for (int i = 0; i < 20; i++) Driver.Command("click ShowDebug");
+        Run("wait 1\nclick SkipTutorial\nwait 10");
+    }
+
     /// <summary>Waits out the menu's entrance, clicks the play button and waits for the game to start.</summary>
     public void StartGame()
     {

@@ -38,11 +38,6 @@ public class PlayEndTests
         }
     }
 
-    static void SkipTutorials(Play play)
-    {
-        play.Run("wait 8\n" + string.Concat(Enumerable.Repeat("click ShowDebug\n", 20)) + "wait 1\nclick SkipTutorial\nwait 10");
-    }
-
     /// <summary>The highscore in the menu's save data.</summary>
     static float Highscore()
     {
@@ -55,7 +50,7 @@ public class PlayEndTests
     {
         using (Play play = new Play())
         {
-            SkipTutorials(play);
+            play.SkipTutorials();
             Assert.Equal(0.75f, Play.Menu.ProgressBars[2].fillAmount, 3);
             List<float> scores = new List<float>();
             float highscore = 0f;
@@ -118,7 +113,7 @@ public class PlayEndTests
     {
         using (Play play = new Play())
         {
-            SkipTutorials(play);
+            play.SkipTutorials();
             play.Run("click PlayButton\nwait 10");
             List<int> dropped = new List<int>();
             List<float[]> towers = new List<float[]>();
@@ -193,7 +188,7 @@ public class PlayEndTests
     {
         using (Play play = new Play())
         {
-            SkipTutorials(play);
+            play.SkipTutorials();
             play.Run("click PlayButton\nwait 10");
             Drop(play, new List<int>(), new List<float[]>(), 2);
             play.Run("click MenuButton\nwait 1\nclick Quit\nwait 4");
@@ -217,7 +212,7 @@ public class PlayEndTests
     {
         using (Play play = new Play())
         {
-            SkipTutorials(play);
+            play.SkipTutorials();
             play.Run("click PlayButton\nwait 10");
             // Group the two bottom tiles (press the first, drag over the second, into the holder), then drop two tiles.
             Func<GameObject, Vector3> screen = t => Camera.main.WorldToScreenPoint(t.transform.position);

@@ -11,9 +11,8 @@ public class PlayMovesTests
     static Play Game(int seed, int drops)
     {
         Play play = new Play(seed);
-        play.Run("wait 8");
-        for (int i = 0; i < 20; i++) play.Driver.Command("click ShowDebug");
-        play.Run("wait 1\nclick SkipTutorial\nwait 8\nclick PlayButton\nwait 10");
+        play.SkipTutorials();
+        play.Run("click PlayButton\nwait 10");
         for (int i = 0; i < drops; i++) play.Run(DoubleTap);
         return play;
     }
