@@ -145,7 +145,7 @@ public class Driver
         }
     }
 
-    /// <summary>Sets the value of the active Slider of that name, which fires onValueChanged.</summary>
+    /// <summary>Sets the value of the active Slider of that name.</summary>
     public void Slide(string name, float value)
     {
         Slider slider = Active(name).Select(go => go.GetComponent<Slider>()).FirstOrDefault(s => s != null);

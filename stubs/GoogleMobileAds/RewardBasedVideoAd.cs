@@ -1,38 +1,28 @@
 // Stand-in for the AdMob rewarded video service (ad service): LoadAd loads (or fails once when FailNextLoad is set); Show rewards, then closes.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
     public class AdRequest
     {
-        public readonly List<string> TestDevices = new List<string>();
-
         public class Builder
         {
-            readonly AdRequest request = new AdRequest();
-
             public Builder AddTestDevice(string deviceId)
             {
-                request.TestDevices.Add(deviceId);
                 return this;
             }
 
             public AdRequest Build()
             {
-                return request;
+                return new AdRequest();
             }
         }
     }
 
     public class AdSize { }
 
-    public class Reward : EventArgs
-    {
-        public string Type;
-        public double Amount;
-    }
+    public class Reward : EventArgs { }
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
@@ -79,7 +69,7 @@ namespace GoogleMobileAds.Api
                 return;
             Debug.Log("Ad shown: rewarded video " + loadedUnit);
             loadedUnit = null;
-            OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

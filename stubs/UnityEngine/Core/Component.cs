@@ -1,6 +1,4 @@
 // Stand-in for Unity's Component and Behaviour: the link to the GameObject, lookups forwarded to it, enabled.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -14,12 +12,9 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => go.CompareTag(tag);
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -37,8 +32,6 @@ namespace UnityEngine
                 if (value) Lifecycle.Wake(this); else Lifecycle.Sleep(this);
             }
         }
-
-        public bool isActiveAndEnabled => isEnabled && go.activeInHierarchy;
 
         /// <summary>Called when the behaviour becomes active and enabled (the Animator restarts its clips).</summary>
         internal virtual void OnActivated() { }

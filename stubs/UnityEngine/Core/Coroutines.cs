@@ -12,12 +12,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class WaitWhile : YieldInstruction
@@ -26,15 +20,9 @@ namespace UnityEngine
         public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
     }
 
-    public sealed class WaitUntil : YieldInstruction
-    {
-        internal readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
-        enum Wait { Frame, Seconds, Realtime, EndOfFrame, Condition, Child }
+        enum Wait { Frame, Seconds, EndOfFrame, Condition, Child }
 
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
@@ -62,7 +50,6 @@ namespace UnityEngine
             {
                 case Wait.Frame: return true;
                 case Wait.Seconds: return Time.scaledTime >= until - 1e-6;
-                case Wait.Realtime: return Time.realTime >= until - 1e-6;
                 case Wait.Condition:
                     try { return condition(); }
                     catch (Exception e) { Engine.LogException(e); Stop(); return false; }
@@ -93,10 +80,8 @@ namespace UnityEngine
                 switch (routine.Current)
                 {
                     case WaitForSeconds s: wait = Wait.Seconds; until = Time.scaledTime + s.seconds; return;
-                    case WaitForSecondsRealtime s: wait = Wait.Realtime; until = Time.realTime + s.seconds; return;
                     case WaitForEndOfFrame _: wait = Wait.EndOfFrame; return;
                     case WaitWhile w: wait = Wait.Condition; condition = () => !w.predicate(); return;
-                    case WaitUntil u: wait = Wait.Condition; condition = u.predicate; return;
                     case IEnumerator nested:
                         if (WaitFor(owner.StartCoroutine(nested))) return;
                         break;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject: components, activation, tags, layers, SendMessage and the Find functions.
+// Stand-in for Unity's GameObject: components, activation, tags, layers and the Find functions.
 using System;
 using System.Collections.Generic;
 
@@ -13,8 +13,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -138,21 +136,11 @@ namespace UnityEngine
             return default;
         }
 
-        /// <summary>Calls the method on every MonoBehaviour of this object that has it.</summary>
-        public void SendMessage(string methodName, object value = null) =>
-            Lifecycle.Send(this, methodName, _ => value);
-
         static bool InScene(GameObject g) => !g.destroyed && !g.prefab && g.activeInHierarchy;
 
         public static GameObject Find(string name)
         {
             foreach (GameObject g in Engine.objects) if (g.name == name && InScene(g)) return g;
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject g in Engine.objects) if (g.tag == tag && InScene(g)) return g;
             return null;
         }
 

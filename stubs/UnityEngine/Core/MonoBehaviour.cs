@@ -31,11 +31,6 @@ namespace UnityEngine
             foreach (Coroutine c in routines.ToArray()) if (c.routine == routine) c.Stop();
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if ((object)routine != null && routine.owner == this) routine.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in routines.ToArray()) c.Stop();

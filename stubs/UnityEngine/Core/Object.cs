@@ -21,12 +21,8 @@ namespace UnityEngine
         /// <summary>Takes effect at the end of the frame, or once `t` seconds of scaled time have passed.</summary>
         public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
 
-        public static T Instantiate<T>(T original) where T : Object =>
-            Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object =>
             Cloner.Instantiate(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            Cloner.Instantiate(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Cloner.Instantiate(original, null, false, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>

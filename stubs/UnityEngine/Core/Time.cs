@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; } = (float)Frame;
         public static float unscaledDeltaTime { get; private set; } = (float)Frame;
         public static int frameCount { get; private set; }
-        public static float time => (float)scaledTime;
         public static float realtimeSinceStartup => (float)realTime;
 
         internal static void BeginFrame()

@@ -126,8 +126,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
-        public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (parentT == null) return;
@@ -138,18 +136,6 @@ namespace UnityEngine
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        /// <summary>The child of that name, or a path of names separated by '/'.</summary>
-        public Transform Find(string name)
-        {
-            Transform current = this;
-            foreach (string part in name.Split('/'))
-            {
-                current = current.children.Find(c => c.go.name == part);
-                if (current == null) return null;
-            }
-            return current;
-        }
 
         /// <summary>The children, inactive ones included (a copy, so the loop may change the hierarchy).</summary>
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();

@@ -3,15 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-    public class AudioClip : Object
-    {
-        public float length;
-    }
+    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
         public bool mute;
         public bool loop;
         public bool isPlaying { get; private set; }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public Color backgroundColor = Color.black;
 
         public float aspect => Screen.width / (float)Screen.height;
 

@@ -8,10 +8,7 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get; set; }
-    }
+    public class EventSystem : MonoBehaviour { }
 
     public class BaseEventData
     {
@@ -20,8 +17,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position;
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 }

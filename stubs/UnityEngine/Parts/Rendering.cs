@@ -1,5 +1,4 @@
-// Stand-in for Unity's renderers, materials, textures, shaders, fonts and sprites (nothing is drawn).
-using System;
+// Stand-in for Unity's renderers, materials, textures, shaders and fonts (nothing is drawn).
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -9,44 +8,26 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material;
-        public int sortingOrder;
     }
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
     public class TrailRenderer : Renderer
     {
         public float time = 5f;
-        public bool emitting = true;
-        public void Clear() { }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
-        public Shader shader;
-        public Color color = Color.white;
         public Texture mainTexture;
-        public Material() { } // a blank material, for the host's scene builder
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
     }
 
     public class Font : Object { }
-
-    public class Sprite : Object
-    {
-        public Texture2D texture;
-    }
 
     public class Texture : Object
     {
@@ -61,7 +42,6 @@ namespace UnityEngine
     {
         public TextureFormat format;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
