@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -23,6 +24,52 @@ public class LookTests
         for (int i = 0; i < Math.Min(index, 11 - index); i++) play.Run((index <= 5 ? "click RightArrow" : "click LeftArrow") + "\nwait 2");
         if (Play.Find<SkinManager>().CurrentSkinData.Cost > 0) play.Run("click PlayButtonLocked\nwait 2");
         return play;
+    }
+
+    /// <summary>The best next move on tower t (values, bottom first) with the shown actions: 0 a drop, 1 and 2 a swap
+    /// of the top or bottom tile (then a drop), 100 + 10 i + j a group of tiles i to j that merges at once; looking
+    /// `depth` drops ahead, scored by the tiles left, then by a descending order.</summary>
+    static float Plan(List<float> t, IList<int> actions, int depth, bool group, out int best)
+    {
+        best = 0;
+        if (t.Count >= 10) return -1e9f;
+        if (depth == 0) return Enumerable.Range(1, t.Count - 1).Sum(i => (t[i - 1] < t[i] ? -10f : 0f) + (t[i - 1] == 2 * t[i] ? 20f : 0f)) - 100f * t.Count;
+        List<int> moves = new List<int> { 0 };
+        if (t.Count > 1) moves.AddRange(new[] { 1, 2 });
+        for (int i = 0; group && i < t.Count; i++)
+            for (int j = i + 1; j < Math.Min(t.Count, i + 5); j++)
+            {
+                float sum = t.Skip(i).Take(j - i + 1).Sum();
+                if ((i > 0 && t[i - 1] == sum) || (j + 1 < t.Count && t[j + 1] == sum)) moves.Add(100 + 10 * i + j);
+            }
+        float top = float.MinValue;
+        foreach (int m in moves)
+        {
+            List<float> n = new List<float>(t);
+            Action settle = () =>
+            {
+                for (bool merged = true; merged; )
+                {
+                    merged = false;
+                    for (int i = n.Count - 1; i > 0; i--)
+                        if (n[i] == n[i - 1]) { n[i - 1] *= 2; n.RemoveAt(i); merged = true; }
+                }
+            };
+            if (m >= 100)
+            {
+                int i = m / 10 % 10, j = m % 10;
+                float sum = n.Skip(i).Take(j - i + 1).Sum();
+                n.RemoveRange(i, j - i + 1);
+                n.Insert(i, sum);
+            }
+            else if (m == 1) { n.Insert(0, n[n.Count - 1]); n.RemoveAt(n.Count - 1); }
+            else if (m == 2) { n.Add(n[0]); n.RemoveAt(0); }
+            settle();
+            if (m < 100) { n.Add(actions[actions.Count - depth]); settle(); }
+            float score = Plan(n, actions, m < 100 ? depth - 1 : depth, group && m < 100, out _);
+            if (score > top) { top = score; best = m; }
+        }
+        return top;
     }
 
     static readonly TextWriter StdErr = Console.Error;
@@ -106,6 +153,24 @@ public class LookTests
                     break;
                 case Skins.Animal:
                     Assert.Equal(-1126f, bg.MountainCharacter.anchoredPosition.y, 1);
+                    // Each move chosen from the tower and the shown actions until the tower holds 200: the sun sets and the after-images show.
+                    Func<int, string> at = i => { Vector3 p = Camera.main.WorldToScreenPoint(game.GameTiles[i].transform.position); return (int)p.x + " " + (int)p.y; };
+                    for (int n = 0; n < 80 && game.GetTotalTowerValue() < 200 && game.GameState == GameManager.GameStates.Gameplay; n++)
+                    {
+                        Assert.Equal(733f, bg.Sun.rectTransform.anchoredPosition.y, 1);
+                        Assert.Equal(0f, bg.BackgroundAfter.color.a, 3);
+                        Plan(Play.Tower().ToList(), game.Actions, 4, true, out int move);
+                        play.Run(move == 0 ? "tap 540 1500\ntap 540 1500" : move == 1 ? "drag 900 1400 900 700" : move == 2 ? "drag 900 700 900 1400"
+                            : "drag " + string.Join(" ", Enumerable.Range(move / 10 % 10, move % 10 - move / 10 % 10 + 1).Select(at)) + " 100 " + at(move % 10).Split(' ')[1]);
+                        for (int k = 0; k < 60 && !(game.InputReady && Play.Find<InputManager>().InputType == InputTypes.Idle); k++) play.Run("wait 0.25");
+                        play.Run("wait 0.5");
+                    }
+                    Assert.True(game.GetTotalTowerValue() >= 200, string.Join(",", Play.Tower()));
+                    play.Run("wait 1.5");
+                    Assert.Equal(200f, bg.Sun.rectTransform.anchoredPosition.y, 1);
+                    Assert.Equal(1f, bg.BackgroundAfter.color.a, 3);
+                    Assert.Equal(1f, bg.FarMountainsAfter.color.a, 3);
+                    Assert.Equal(Color.white, Play.Find<SkinManager>().MenuButton.color);
                     break;
                 case Skins.Quavolia:
                     play.Run("wait 2");
@@ -200,6 +265,9 @@ public class LookTests
                     break;
                 case Skins.Animal:
                     Assert.Equal(68f, bg.MountainCharacter.anchoredPosition.y, 1);
+                    Assert.Equal(733f, bg.Sun.rectTransform.anchoredPosition.y, 1);
+                    Assert.Equal(0f, bg.FarMountainsAfter.color.a, 3);
+                    Assert.NotEqual(Color.white, Play.Find<SkinManager>().MenuButton.color);
                     break;
             }
             Console.SetError(StdErr);
