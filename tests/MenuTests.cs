@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -291,9 +292,58 @@ public class MenuTests
             System.Func<GameTile[]> hintTiles = () => tutorial.TutorialTower.GetComponentsInChildren<GameTile>(true);
             System.Action drop = () => play.Run(Play.Game.InputReady ? "tap 540 1500\ntap 540 1500\nwait 0.5" : "wait 0.5");
 
-            // The fourth game: a tile equal to the sum of its neighbours gets the group hint on the hint tower.
+            // The fourth game: two neighbours of one edge value (a tenth of the value, 1 or more) and no tile equal to the sum of
+            // its neighbours get the edge hint. A small search over the four shown actions picks drops (0) and swaps (1: bottom
+            // to top, 2: top to bottom) that lead there, and otherwise the fewest tiles.
+            System.Func<List<float>, List<float>> settle = t =>
+            {
+                for (bool merged = true; merged; )
+                {
+                    merged = false;
+                    for (int i = t.Count - 1; i > 0; i--) if (t[i] == t[i - 1]) { t[i - 1] *= 2; t.RemoveAt(i); merged = true; }
+                }
+                return t;
+            };
+            System.Func<List<float>, bool> edgeOnly = t => t.Zip(t.Skip(1), (a, b) => a >= 10 && Mathf.Floor(a / 10) == Mathf.Floor(b / 10)).Any(p => p)
+                && !Enumerable.Range(0, t.Count).Any(i => Enumerable.Range(2, 4).Any(k => i + k < t.Count && t.Skip(i + 1).Take(k).Sum() == t[i] || i >= k && t.Skip(i - k).Take(k).Sum() == t[i]));
+            System.Func<List<float>, int, float, List<float>> after = (t, move, value) =>
+            {
+                t = new List<float>(t);
+                if (move == 1) { t.Add(t[0]); t.RemoveAt(0); }
+                if (move == 2) { t.Insert(0, t[t.Count - 1]); t.RemoveAt(t.Count - 1); }
+                settle(t).Add(value);
+                return settle(t);
+            };
+            System.Func<List<float>, int, int> cost = null;
+            cost = (t, d) => edgeOnly(t) ? d : t.Count >= 10 ? 1000 : d == 4 ? 100 + t.Count : Enumerable.Range(0, t.Count > 1 ? 3 : 1).Min(m => cost(after(t, m, Play.Game.Actions[d]), d + 1));
+            System.Func<GameTile[]> edgeCopies = () => hintTiles().Where(t => t.ValueText.text == t.TileEdgeValue.ToString()).ToArray();
+            string[] moves = { "tap 540 1500\ntap 540 1500", "drag 900 700 900 1400", "drag 900 1400 900 700" };
             play.Run("click PlayButton\nwait 10");
-            for (int i = 0; i < 100 && !tutorial.HintInProgress; i++) drop();
+            for (int i = 0; i < 400 && edgeCopies().Length < 2; i++)
+            {
+                List<float> tower = Play.Tower().ToList();
+                if (!Play.Game.InputReady || edgeOnly(tower)) play.Run("wait 0.25");
+                else play.Run(moves[Enumerable.Range(0, tower.Count > 1 ? 3 : 1).OrderBy(m => cost(after(tower, m, Play.Game.Actions[0]), 1)).First()] + "\nwait 0.25");
+            }
+            GameTile[] edge = edgeCopies();
+            Assert.Equal(2, edge.Length);
+            Assert.True(edge[0].TileEdgeValue >= 1 && edge[0].TileEdgeValue == edge[1].TileEdgeValue);
+            float[] values = Play.Tower();
+            Assert.Contains(Enumerable.Range(1, values.Length - 1), j => values[j - 1] == edge[0].TileValue && values[j] == edge[1].TileValue);
+            Assert.All(edge, t => Assert.Equal(LayerMask.NameToLayer("Hint"), t.gameObject.layer));
+            Assert.Equal(310f, tutorial.TutorialTower.transform.eulerAngles.y, 1);
+
+            // Quit hides it (between two moves of the finger: a finger tween still running when the hint is hidden would carry
+            // the finger off its rest place).
+            play.Run("click MenuButton\nwait 1.5\nclick Quit\nwait 0.1");
+            Assert.False(tutorial.HintInProgress);
+            Assert.Empty(hintTiles());
+            Assert.Equal(new Vector2(141f, 0f), tutorial.Finger.anchoredPosition);
+
+            // The fifth game (a quit counts no game): a tile equal to the sum of its neighbours gets the group hint.
+            play.Run("wait 15\nclick PlayButton\nwait 10");
+            Assert.Equal(3, Play.Menu.GroupHintCountdown);
+            for (int i = 0; i < 100 && hintTiles().Length < 3; i++) drop();
             Assert.True(tutorial.HintInProgress);
             GameTile[] group = hintTiles();
             float target = group.Max(t => t.TileValue);
@@ -302,18 +352,6 @@ public class MenuTests
             Assert.All(group, t => Assert.Equal(LayerMask.NameToLayer("Hint"), t.gameObject.layer));
             play.Run("wait 6");
             Assert.Contains(hintTiles(), t => t.ValueText.text == (target * 2).ToString());
-
-            // Quit hides it.
-            play.Run("click MenuButton\nwait 1\nclick Quit\nwait 0.1");
-            Assert.False(tutorial.HintInProgress);
-            Assert.Empty(hintTiles());
-            Assert.Equal(new Vector2(141f, 0f), tutorial.Finger.anchoredPosition);
-
-            // The fifth game (a quit counts no game): a hint plays again, and game over hides it.
-            play.Run("wait 15\nclick PlayButton\nwait 10");
-            Assert.Equal(3, Play.Menu.EdgeHintCountdown);
-            for (int i = 0; i < 100 && !tutorial.HintInProgress; i++) drop();
-            Assert.True(tutorial.HintInProgress);
 
             // Game over hides it.
             bool hintAtEnd = false;
