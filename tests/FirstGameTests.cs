@@ -6,28 +6,6 @@ using Xunit;
 /// <summary>G1 first launch and G2 a normal game, played through the player's driver.</summary>
 public class FirstGameTests
 {
-    /// <summary>The tower the game should reach when a tile of the given value lands on it.</summary>
-    static List<float> Merged(IEnumerable<float> tower, float dropped)
-    {
-        List<float> values = tower.Concat(new[] { dropped }).ToList();
-        bool match;
-        do
-        {
-            match = false;
-            for (int i = values.Count - 1; i > 0; i--)
-            {
-                if (i < values.Count && values[i] == values[i - 1])
-                {
-                    values[i - 1] *= 2;
-                    values.RemoveAt(i);
-                    match = true;
-                }
-            }
-        }
-        while (match);
-        return values;
-    }
-
     [Fact]
     public void FirstLaunchMakesTheSavesAndShowsTheMenu()
     {
@@ -76,7 +54,7 @@ public class FirstGameTests
             for (int move = 0; move < 6 && game.GameTiles.Count < 8; move++)
             {
                 float[] before = Play.Tower();
-                List<float> expected = Merged(before, game.Actions[0]);
+                List<float> expected = Play.Settle(before.Concat(new float[] { game.Actions[0] }).ToList());
                 play.Run("tap 540 1500\ntap 540 1500\nwait 5");
                 Assert.Equal(expected, Play.Tower());
                 Assert.Equal((10 - game.GameTiles.Count).ToString(), Play.Text("RemainingTilesCount"));

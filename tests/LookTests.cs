@@ -46,15 +46,6 @@ public class LookTests
         foreach (int m in moves)
         {
             List<float> n = new List<float>(t);
-            Action settle = () =>
-            {
-                for (bool merged = true; merged; )
-                {
-                    merged = false;
-                    for (int i = n.Count - 1; i > 0; i--)
-                        if (n[i] == n[i - 1]) { n[i - 1] *= 2; n.RemoveAt(i); merged = true; }
-                }
-            };
             if (m >= 100)
             {
                 int i = m / 10 % 10, j = m % 10;
@@ -64,8 +55,8 @@ public class LookTests
             }
             else if (m == 1) { n.Insert(0, n[n.Count - 1]); n.RemoveAt(n.Count - 1); }
             else if (m == 2) { n.Add(n[0]); n.RemoveAt(0); }
-            settle();
-            if (m < 100) { n.Add(actions[actions.Count - depth]); settle(); }
+            Play.Settle(n);
+            if (m < 100) { n.Add(actions[actions.Count - depth]); Play.Settle(n); }
             float score = Plan(n, actions, m < 100 ? depth - 1 : depth, group && m < 100, out _);
             if (score > top) { top = score; best = m; }
         }

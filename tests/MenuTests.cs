@@ -295,15 +295,6 @@ public class MenuTests
             // The fourth game: two neighbours of one edge value (a tenth of the value, 1 or more) and no tile equal to the sum of
             // its neighbours get the edge hint. A small search over the four shown actions picks drops (0) and swaps (1: bottom
             // to top, 2: top to bottom) that lead there, and otherwise the fewest tiles.
-            System.Func<List<float>, List<float>> settle = t =>
-            {
-                for (bool merged = true; merged; )
-                {
-                    merged = false;
-                    for (int i = t.Count - 1; i > 0; i--) if (t[i] == t[i - 1]) { t[i - 1] *= 2; t.RemoveAt(i); merged = true; }
-                }
-                return t;
-            };
             System.Func<List<float>, bool> edgeOnly = t => t.Zip(t.Skip(1), (a, b) => a >= 10 && Mathf.Floor(a / 10) == Mathf.Floor(b / 10)).Any(p => p)
                 && !Enumerable.Range(0, t.Count).Any(i => Enumerable.Range(2, 4).Any(k => i + k < t.Count && t.Skip(i + 1).Take(k).Sum() == t[i] || i >= k && t.Skip(i - k).Take(k).Sum() == t[i]));
             System.Func<List<float>, int, float, List<float>> after = (t, move, value) =>
@@ -311,8 +302,8 @@ public class MenuTests
                 t = new List<float>(t);
                 if (move == 1) { t.Add(t[0]); t.RemoveAt(0); }
                 if (move == 2) { t.Insert(0, t[t.Count - 1]); t.RemoveAt(t.Count - 1); }
-                settle(t).Add(value);
-                return settle(t);
+                Play.Settle(t).Add(value);
+                return Play.Settle(t);
             };
             System.Func<List<float>, int, int> cost = null;
             cost = (t, d) => edgeOnly(t) ? d : t.Count >= 10 ? 1000 : d == 4 ? 100 + t.Count : Enumerable.Range(0, t.Count > 1 ? 3 : 1).Min(m => cost(after(t, m, Play.Game.Actions[d]), d + 1));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -73,6 +74,18 @@ public class Play : IDisposable
     public static float[] Tower()
     {
         return Game.GameTiles.Select(t => t.GetComponent<GameTile>().TileValue).ToArray();
+    }
+
+    /// <summary>The game's merge rule on tower values (bottom first): equal neighbours merge into double, top down, until none do.</summary>
+    public static List<float> Settle(List<float> tower)
+    {
+        for (bool merged = true; merged; )
+        {
+            merged = false;
+            for (int i = tower.Count - 1; i > 0; i--)
+                if (tower[i] == tower[i - 1]) { tower[i - 1] *= 2; tower.RemoveAt(i); merged = true; }
+        }
+        return tower;
     }
 
     public void Dispose()
