@@ -62,7 +62,7 @@ public class Driver
             case "slide": Slide(string.Join(" ", args.Take(args.Length - 1)), Num(args[args.Length - 1])); break;
             case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true)); break;
             case "wait": Engine.Run(Num(args[0])); break;
-            case "scene": Engine.LoadScene(int.Parse(args[0], CultureInfo.InvariantCulture)); break;
+            case "scene": Engine.LoadScene(int.Parse(args[0], CultureInfo.InvariantCulture)); Engine.Step(); break;
             case "show": Output.Write(Show()); break;
             case "quit": Quit = true; break;
             default: throw new ArgumentException("unknown command");
