@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -342,24 +341,9 @@ public static class SkinBuilder
                 break;
         }
 
-        FillBlanks(bm);
+        Filler.Fill(bm);
         Engine.MakePrefab(root);
         return root;
-    }
-
-    /// <summary>
-    /// Blank objects (and empty lists) for the other branches' fields. Fields hidden from the inspector (the
-    /// GameManager and Ripple that SkinManager hands each new background) stay null: Filler.Fill
-    /// would give them blank managers that then run inside the background.
-    /// </summary>
-    static void FillBlanks(BackgroundManager bm)
-    {
-        foreach (FieldInfo f in typeof(BackgroundManager).GetFields(BindingFlags.Instance | BindingFlags.Public))
-        {
-            object value = f.GetValue(bm);
-            if (f.IsDefined(typeof(HideInInspector), false) || (value is Object o ? o != null : value != null)) continue;
-            f.SetValue(bm, Filler.Blank(f.FieldType, f.Name, bm.transform));
-        }
     }
 
     static GameObject Ui(string name, Transform parent)
