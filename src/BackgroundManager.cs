@@ -934,8 +934,11 @@ public class BackgroundManager : MonoBehaviour
 
     public void SoftRipple()
     {
-        // This needs at least one game tile; with an empty GameTiles list the index is out of
-        // range.
+        // A ripple starts from a game tile, so none is made while the tower is empty.
+        if (gameManager.GameTiles.Count == 0)
+        {
+            return;
+        }
         GameObject tile = gameManager.GameTiles[Random.Range(0, gameManager.GameTiles.Count)];
         rippleManager.CreateSepiaRipple(tile.GetComponent<GameTile>().Shape, tile.transform.localPosition, 0f);
     }

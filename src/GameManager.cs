@@ -357,6 +357,12 @@ public class GameManager : MonoBehaviour
                     {
                         rewindOnce = false;
                     }
+
+                    UndoAvailable = mainMenuManager.GetPlayerTowerUndoAvailable();
+                    if(UndoAvailable)
+                    {
+                        EnableUndo();
+                    }
                     actionManager.ResyncCurrentAction();
 
                     // A resumed tower starts 13 units below its place and rises into view after

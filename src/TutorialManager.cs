@@ -271,9 +271,9 @@ public class TutorialManager : MonoBehaviour {
     // Coroutine to handle Hint Prompts
     public void ShowHintPrompt()
     {
-        // The guard stops a second hint loop from starting while a hint animation is still
-        // running.
-        if (!HintInProgress)
+        // The guard stops a second hint loop from starting while a hint animation or another
+        // hint loop is still running.
+        if (!HintInProgress && c_ShowHintPrompt == null)
         {
             c_ShowHintPrompt = C_ShowHintPrompt();
             StartCoroutine(c_ShowHintPrompt);
@@ -330,6 +330,7 @@ public class TutorialManager : MonoBehaviour {
             HintInProgress = false;
             yield return null;
         }
+        c_ShowHintPrompt = null;
         yield break;
     }
 
@@ -383,6 +384,7 @@ public class TutorialManager : MonoBehaviour {
             }
             HintInProgress = false;
         }
+        c_ShowHintPrompt = null;
         Finger.anchoredPosition = new Vector2(141f, 0f);
     }
 

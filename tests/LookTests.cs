@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -13,10 +12,9 @@ public class LookTests
     const string Drop = "tap 540 1500\ntap 540 1500\nwait 4";
 
     /// <summary>Past the tutorials (debug), gold and score enough, the arrows to the skin, bought if sold for gold.</summary>
-    static Play AtSkin(Skins skin, TextWriter errors = null)
+    static Play AtSkin(Skins skin)
     {
         Play play = new Play();
-        if (errors != null) Console.SetError(errors);
         play.SkipTutorials();
         for (int i = 0; i < 20; i++) play.Driver.Command("click ShowDebug");
         for (int i = 0; i < 3; i++) play.Run("click AddGold\nclick AddScore\nwait 2");
@@ -63,15 +61,12 @@ public class LookTests
         return top;
     }
 
-    static readonly TextWriter StdErr = Console.Error;
-
     static BackgroundManager Background { get { return Play.Find<BackgroundManager>(); } }
 
     [Fact]
     public void V1_SkinChangeReplacesTheBackgroundAndItsPartsAnimate()
     {
-        StringWriter errors = new StringWriter();
-        using (Play play = AtSkin(Skins.Contrast, errors))
+        using (Play play = AtSkin(Skins.Contrast))
         {
             SkinManager skins = Play.Find<SkinManager>();
             for (int i = 1; i <= 11; i++)
@@ -106,8 +101,7 @@ public class LookTests
                         break;
                 }
             }
-            Console.SetError(StdErr);
-            Assert.Equal("", errors.ToString());
+            Assert.Equal("", play.Errors.ToString());
         }
     }
 
@@ -121,8 +115,7 @@ public class LookTests
     [InlineData(Skins.BlueSky)]
     public void V1_BackgroundReactsToTheGame(Skins skin)
     {
-        StringWriter errors = new StringWriter();
-        using (Play play = AtSkin(skin, errors))
+        using (Play play = AtSkin(skin))
         {
             BackgroundManager bg = Background;
             play.Run("click PlayButton\nwait 8");
@@ -261,8 +254,7 @@ public class LookTests
                     Assert.NotEqual(Color.white, Play.Find<SkinManager>().MenuButton.color);
                     break;
             }
-            Console.SetError(StdErr);
-            Assert.Equal("", errors.ToString());
+            Assert.Equal("", play.Errors.ToString());
         }
     }
 
@@ -364,6 +356,23 @@ public class LookTests
                     Assert.All(soft, r => Assert.True(r == null));
                 }
             }
+        }
+    }
+
+    [Fact]
+    public void V3_NoSoftRippleWhileTheTowerIsEmpty()
+    {
+        using (Play play = AtSkin(Skins.Sepia))
+        {
+            // The ripple timer has run out as the game starts, before the first tile lands.
+            typeof(BackgroundManager).GetField("softRippleTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(Background, 100f);
+            play.Run("click PlayButton");
+            for (int i = 0; i < 100 && Play.Game.GameState != GameManager.GameStates.Gameplay; i++) play.Run("wait 0.1");
+            play.Run("wait 0.1");
+            Assert.Empty(Play.Game.GameTiles);
+            play.Run("wait 5");
+            Assert.NotEmpty(Play.Game.GameTiles);
+            Assert.Equal("", play.Errors.ToString());
         }
     }
 

@@ -17,12 +17,15 @@ public class Play : IDisposable
     public readonly string Dir;
     public Driver Driver;
     public readonly StringWriter Log = new StringWriter();
-    readonly TextWriter console = Console.Out;
+    /// <summary>The exceptions the engine logged while scripts ran.</summary>
+    public readonly StringWriter Errors = new StringWriter();
+    readonly TextWriter console = Console.Out, errors = Console.Error;
 
     public Play(int seed = 1, string dir = null)
     {
         Dir = dir ?? Path.Combine(Path.GetTempPath(), "tower-test-" + Guid.NewGuid().ToString("N"));
         Console.SetOut(Log);
+        Console.SetError(Errors);
         Start(seed);
     }
 
@@ -91,6 +94,7 @@ public class Play : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
+        Console.SetError(errors);
         try { Directory.Delete(Dir, true); } catch (IOException) { }
     }
 }

@@ -220,9 +220,11 @@ public class PlayEndTests
             play.Driver.Drag(first, second, new Vector2(100f, second.y));
             play.Run("wait 3");
             Assert.True(Play.Game.GroupExist);
-            Drop(play, new List<int>(), new List<float[]>(), 2);
             Func<string> tower = () => string.Join(" | ", Play.Game.GameTiles.Select(t => string.Join(" ",
                 t.GetComponentsInChildren<GameTile>().Select(g => g.Shape + " " + g.TileValue + " x" + g.TileCount))));
+            Drop(play, new List<int>(), new List<float[]>(), 1);
+            string beforeLast = tower();
+            Drop(play, new List<int>(), new List<float[]>(), 1);
             string left = tower();
             List<int> actions = Play.Game.Actions.ToList();
             int recorded = Play.Find<ActionsManager>().ActionList.Count;
@@ -236,6 +238,14 @@ public class PlayEndTests
             Assert.Equal(actions, Play.Game.Actions);
             Assert.Equal(recorded, Play.Find<ActionsManager>().ActionList.Count);
             Assert.False(Play.Game.rewindOnce);
+
+            // The undo button comes back on: one undo takes back the last drop before the end.
+            Assert.True(Play.Game.UndoAvailable);
+            int undos = int.Parse(Play.Menu.UndoCount.text);
+            play.Run("click UndoButton");
+            Assert.True(Until(play, () => Play.Game.InputReady, 20f));
+            Assert.Equal(beforeLast, tower());
+            Assert.Equal((undos - 1).ToString(), Play.Menu.UndoCount.text);
         }
     }
 }

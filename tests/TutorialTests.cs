@@ -113,8 +113,11 @@ public class TutorialTests
             Assert.False(tutorial.HintInProgress);
             Assert.Equal(0, tutorial.TutorialTower.transform.childCount);
 
+            // Played to its end: no hint loop goes on in the menu over the destroyed tiles.
             PlayOut(play, null);
             WaitFor(play, () => Play.Menu.GroupTutorialComplete);
+            play.Run("wait 10");
+            Assert.Equal("", play.Errors.ToString());
             play.Start();
             play.Run("wait 8");
             Assert.True(Play.Menu.GroupTutorialComplete);
@@ -152,6 +155,7 @@ public class TutorialTests
 
             PlayOut(play, "PlayButton");
             Assert.True(Play.Menu.EdgeTutorialComplete);
+            Assert.Equal("", play.Errors.ToString());
 
             // Saved; skins now swap, and a normal game shows the undo button and offers the rewind at its end.
             play.Start();
