@@ -190,9 +190,7 @@ public class MenuTests
     {
         using (Play play = new Play())
         {
-            play.Run("wait 8");
-            ShowDebug(play);
-            play.Run("click SkipTutorial\nwait 8");
+            play.SkipTutorials();
             MainMenuManager menu = Play.Menu;
 
             // The left arrow wraps from the first skin to the last; BlueSky is owned, so no lock.
@@ -241,9 +239,7 @@ public class MenuTests
     {
         using (Play play = new Play())
         {
-            play.Run("wait 8");
-            ShowDebug(play);
-            play.Run("click SkipTutorial\nwait 8");
+            play.SkipTutorials();
             MainMenuManager menu = Play.Menu;
 
             // Telvarel costs 300; with 50 gold the lock opens the ad and buy buttons instead.
@@ -279,9 +275,7 @@ public class MenuTests
     {
         using (Play play = new Play(3))
         {
-            play.Run("wait 8");
-            ShowDebug(play);
-            play.Run("click SkipTutorial\nwait 8");
+            play.SkipTutorials();
             for (int game = 1; game <= 3; game++)
             {
                 PlayToGameOver(play);
