@@ -23,6 +23,9 @@ public class ActionsManager : MonoBehaviour
     //to establish which action values are to be kept and which are to be destroyed() whiting the overrideFunction
     private int spawnCount;
 
+    //Set while a rewind runs, so the debug key cannot start a second one on the same tiles
+    private bool rewinding;
+
     /// <summary>
     /// Action class holds all the details for a single action.
     /// This info can be used to simulate the action after STEPS or NUMBER OF ACTIONS HAVE BEEN REVERTED.
@@ -96,10 +99,10 @@ public class ActionsManager : MonoBehaviour
         cameraManager = Camera.main.GetComponent<CameraManager>();
     }
 
-    //Debug key that rewinds a single action
+    //Debug key that rewinds a single action, once one is recorded and no rewind runs
     void Update()
     {
-        if (Input.GetKeyUp(KeyCode.U))
+        if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.U) && ActionList.Count > 0 && !rewinding)
         {
             StartCoroutine(C_Rewind(1));
         }
@@ -226,6 +229,7 @@ public class ActionsManager : MonoBehaviour
     /// </summary>
     public IEnumerator C_Rewind(int numberOfSteps = 3)
     {
+        rewinding = true;
         spawnCount = 0;
         gameManager.ShowGameplayUI(false);
         cameraManager.RewindEffects(true);
@@ -296,6 +300,7 @@ public class ActionsManager : MonoBehaviour
         }
 
         gameManager.OverrideActions(rewindActions);
+        rewinding = false;
     }
 
     /// <summary>

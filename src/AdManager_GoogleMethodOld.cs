@@ -32,6 +32,15 @@ public class AdManager_GoogleMethodOld : MonoBehaviour
             .AddTestDevice("TEST_DEVICE_ID_2").Build();
     }
 
+    // The handlers are taken off the shared object again, so a destroyed manager gets no calls.
+    void OnDestroy()
+    {
+        RewardBasedVideoAd.Instance.OnAdLoaded -= HandleOnAdLoaded;
+        RewardBasedVideoAd.Instance.OnAdRewarded -= HandleOnAdRewarded;
+        RewardBasedVideoAd.Instance.OnAdFailedToLoad -= HandleOnAdFailedToLoad;
+        RewardBasedVideoAd.Instance.OnAdClosed -= HandleOnAdClosed;
+    }
+
     public bool CheckAdsAvailable()
     {
         return rewardBasedVideoAd.IsLoaded();

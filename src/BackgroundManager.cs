@@ -282,9 +282,8 @@ public class BackgroundManager : MonoBehaviour
     {
         if (BackgroundSkin == BackgroundSkins.Animal)
         {
-            // Any value of 500 or more already meets this first test, so the second branch is
-            // never reached with values in this order.
-            if (value >= 200)
+            // From 200 the background changes, and from 500 it changes back.
+            if (value >= 200 && value < 500)
             {
                 TransitionAnimalBackground(true);
             }
@@ -576,11 +575,13 @@ public class BackgroundManager : MonoBehaviour
 
     public void ShowCharacter(bool show)
     {
-        // An interrupted peek leaves c_PeakCharacter non-null, so no later peek starts until the
-        // handle is cleared somewhere else.
+        // An interrupted peek clears its handle and timer, so Update starts the next one after
+        // the usual time of gameplay.
         if (c_PeakCharacter != null)
         {
             StopCoroutine(c_PeakCharacter);
+            c_PeakCharacter = null;
+            showMountainTimer = 0f;
         }
 
         if (show)
@@ -729,10 +730,12 @@ public class BackgroundManager : MonoBehaviour
     public void ResetQuavoliaLayers()
     {
         currentLayer = 0;
-        // Only the first layer pair is hidden here; layers that have already been reparented are
-        // left as they are.
-        QuavoliaLayers[0][0].gameObject.SetActive(false);
-        QuavoliaLayers[0][1].gameObject.SetActive(false);
+        // Every revealed layer pair is hidden again, so the next game starts from the first.
+        for (int i = 0; i < QuavoliaLayers.Count; i++)
+        {
+            QuavoliaLayers[i][0].gameObject.SetActive(false);
+            QuavoliaLayers[i][1].gameObject.SetActive(false);
+        }
     }
 
     public void JumperJump()

@@ -27,6 +27,7 @@ public class Background_QuavoliaBlink : MonoBehaviour {
 		yield return new WaitForSeconds (2);
 		LeanTween.alpha (gameObject.GetComponent <RectTransform>(), 0f, 0.5f);
 		blinking = false;
+		c_Blink = null;
 	}
 
 	public void WarningBlink () {
@@ -50,11 +51,15 @@ public class Background_QuavoliaBlink : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the normal blink coroutine is tracked, so a running warning blink keeps going.
+	/// Only the normal blink coroutine is tracked, so a running warning blink keeps going. A
+	/// stopped normal blink clears its flag, so the next Blink can start.
 	/// </summary>
 	public void StopBlinking () {
-		if (c_Blink != null)
+		if (c_Blink != null) {
 			StopCoroutine (c_Blink);
+			c_Blink = null;
+			blinking = false;
+		}
 
 		LeanTween.alpha (gameObject.GetComponent <RectTransform>(), 0f, 0.2f);
 	}

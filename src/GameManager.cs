@@ -490,7 +490,7 @@ public class GameManager : MonoBehaviour
         Vector3 hitPosition = Vector3.zero;
 
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, (int)LayerMask.GetMask("Raycast")))
+        if (Physics.Raycast(ray, out hit, Mathf.Infinity, LayerMask.GetMask("Raycast")))
         {
             hitPosition = hit.point;
         }
@@ -875,7 +875,7 @@ public class GameManager : MonoBehaviour
         // Updates all the required information
         actionManager.UpdateMergeObjects(EvaluationTypes.EdgeActivated, mergeTileEdgeShapes, mergeTileEdgeValues, mergeTileEdgeIndex, mergeTileEdgeDirection);
 
-        cameraManager.NewTileAdded(GameTiles.Count, skinManager.CurrentSkinData.SkinName);
+        cameraManager.NewTileAdded(GetGameTileCount(), skinManager.CurrentSkinData.SkinName);
     }
 
 
@@ -1163,8 +1163,8 @@ public class GameManager : MonoBehaviour
                 mergeTileValues.Add(new List<float>());
                 mergeTileDirection.Add(new List<Directions>());
 
-                mergeTileShapes[mergeTileShapes.Count - 1].Add(gameTile2.Shape);
-                mergeTileValues[mergeTileValues.Count - 1].Add(gameTile2.TileValue);
+                mergeTileShapes[mergeTileShapes.Count - 1].Add(gameTile1.Shape);
+                mergeTileValues[mergeTileValues.Count - 1].Add(gameTile1.TileValue);
 
                 for (int i = 0; i < tileHeights.Count; i++)
                 {
@@ -1302,6 +1302,9 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < GameTiles.Count; i++)
         {
+            // Only a single tile can be the final showcase tile, so a group parent is left out.
+            if (GameTiles[i].GetComponent<GameTile>().TileCount > 1) continue;
+
             switch (GameTiles[i].GetComponent<GameTile>().Shape)
             {
                 case Shapes.Square:
@@ -1322,30 +1325,30 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        // The loop picks a random shape among those with at least two tiles to be the final
-        // showcase tile. It only ends if some shape has two or more tiles. A game ends at ten
-        // tiles across four shapes, so by pigeonhole a shape always has at least three.
+        // The loop picks a random shape among those with a single tile to be the final showcase
+        // tile. A game ends on a drop, and the dropped tile stays single after its merges, so
+        // some shape always has one.
         List<GameObject> selectedGroup = new List<GameObject>();
         while (true)
         {
             int type = UnityEngine.Random.Range(1, 5);
 
-            if (type == 1 && squareTiles.Count > 1)
+            if (type == 1 && squareTiles.Count > 0)
             {
                 selectedGroup = squareTiles;
                 break;
             }
-            else if (type == 2 && rectangleTiles.Count > 1)
+            else if (type == 2 && rectangleTiles.Count > 0)
             {
                 selectedGroup = rectangleTiles;
                 break;
             }
-            else if (type == 3 && triangleTiles.Count > 1)
+            else if (type == 3 && triangleTiles.Count > 0)
             {
                 selectedGroup = triangleTiles;
                 break;
             }
-            else if (type == 4 && circleTiles.Count > 1)
+            else if (type == 4 && circleTiles.Count > 0)
             {
                 selectedGroup = circleTiles;
                 break;
@@ -1354,8 +1357,7 @@ public class GameManager : MonoBehaviour
 
 
         GameObject finalTile = null;
-        // The loop retries until it lands on a single tile, not a group parent. It relies on the
-        // chosen shape list holding at least one tile whose TileCount is 1.
+        // The chosen list holds single tiles only, so the first pick already has a TileCount of 1.
         while (true)
         {
             finalTile = selectedGroup[UnityEngine.Random.Range(0, selectedGroup.Count)];

@@ -321,6 +321,8 @@ public class GameTile : MonoBehaviour
         if (c_BlinkGroup != null)
         {
             StopCoroutine(c_BlinkGroup);
+            Group.SetActive(false);
+            blinking = false;
         }
         
         StartCoroutine(C_Grouped());
@@ -468,6 +470,7 @@ public class GameTile : MonoBehaviour
             elapsedTime += Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
+        MoveMask(0f);
     }
 
     public void OverrideValueToCenter()

@@ -172,6 +172,7 @@ public class InputManager : MonoBehaviour {
 		if (gameManager.InputReady) {
 			if (Input.touchCount > 0) {
 				if (Input.GetTouch (0).phase == TouchPhase.Began) {
+					SwipeDirection = SwipeDirections.Idle;
 					ResetStartMousePositions ();
 					SetGroupStartTile ();
 				}
@@ -318,10 +319,10 @@ public class InputManager : MonoBehaviour {
 		}
 		else if (InputType == InputTypes.Edge) {
 			ShowEdgeMode (false);
-			// Exact float comparison: the edge commits only when the tower reached the full edge
-			// angle, which TurnTower produces at percentage 1, and the dot is in the confirmation
-			// holder.
-			if (Tower.transform.eulerAngles.y == edgePerspective.y && edgeDotInHolder) {
+			// The edge commits only when the tower reached the full edge angle, which TurnTower
+			// produces at percentage 1 (read back from the rotation within float error), and the
+			// dot is in the confirmation holder.
+			if (Mathf.Approximately (Tower.transform.eulerAngles.y, edgePerspective.y) && edgeDotInHolder) {
 				actionManager.CreateNewAction (InputTypes.Edge);
 				gameManager.Edge (true);
 			} else {
@@ -387,7 +388,7 @@ public class InputManager : MonoBehaviour {
 		if (tapCount == 1) {
 			doubleTapPosition = mouseStartPosition;
 			doubleTapCooldown = doubleTapCooldownTime;
-		} else if (tapCount == 2 && Mathf.Abs (Vector2.Distance (mouseCurrentPosition, doubleTapPosition)) <= 130f) {
+		} else if (tapCount == 2 && Mathf.Abs (Vector2.Distance (mouseStartPosition, doubleTapPosition)) <= 130f) {
 			actionManager.CreateNewAction (InputTypes.DoubleTap);
 			tapCount = 0;
 			CancelGroupPreparing (true);

@@ -178,27 +178,27 @@ public class MainMenuManager : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyUp(KeyCode.D))
+        if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.D))
         {
             HardReset();
         }
 
-        if (Input.GetKeyUp(KeyCode.H))
+        if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.H))
         {
             UpdateUndo(-1);
         }
 
-        if (Input.GetKeyUp(KeyCode.J))
+        if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.J))
         {
             UpdateUndo(+1);
         }
 
-        if (Input.GetKeyUp(KeyCode.G))
+        if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.G))
         {
             UpdateUndo(-9999);
         }
 
-        if (Input.GetKeyUp(KeyCode.F))
+        if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.F))
         {
             UpdateGold(-1000);
         }
@@ -224,6 +224,7 @@ public class MainMenuManager : MonoBehaviour
                     }
 
                 }
+                mouseDelta = Vector3.zero;
             }
         }
 
@@ -1762,6 +1763,10 @@ public class MainMenuManager : MonoBehaviour
 
         switch (topTileValue.Length)
         {
+            case 1:
+                FlyText[0].GetComponentInChildren<Text>().text = topTileValue;
+                break;
+
             case 2:
                 FlyText[0].GetComponentInChildren<Text>().text = topTileValue[0].ToString() + "x";
                 FlyText[1].GetComponentInChildren<Text>().text = "x" + topTileValue[1].ToString();

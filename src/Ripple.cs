@@ -569,7 +569,7 @@ public class Ripple : MonoBehaviour
         // Setting the position before parenting would place the ripple in the wrong space.
         ripple.rectTransform.SetParent(Tower.transform);
         ripple.rectTransform.localPosition = position;
-        ripple.rectTransform.localRotation = new Quaternion(0, 0, 0, 0);
+        ripple.rectTransform.localRotation = Quaternion.identity;
 
         return ripple;
     }

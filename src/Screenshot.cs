@@ -34,6 +34,7 @@ public class Screenshot : MonoBehaviour
 		screenTexture.Apply();
 
 		byte[] dataToSave = screenTexture.EncodeToPNG();
+		Destroy(screenTexture);
 		// The name has one-second resolution, so two captures in the same second write the same
 		// path.
 		string destination = Path.Combine(Application.persistentDataPath, DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");

@@ -127,8 +127,10 @@ public class SettingsManager : MonoBehaviour {
         // slides the group out.
         if (SettingState == SettingStates.Window)
         {
-            // The move is relative to the current position: from 470 it ends at 1622.
-            LeanTween.move(SettingsGroup, new Vector2(0, SettingsGroup.anchoredPosition.y + 1152), 0.75f).setEase(LeanTweenType.easeOutCubic);
+            // A running open slide is stopped, and the group goes back to 1622, 1152 above its open
+            // height of 470.
+            LeanTween.cancel(SettingsGroup.gameObject);
+            LeanTween.move(SettingsGroup, new Vector2(0, 470 + 1152), 0.75f).setEase(LeanTweenType.easeOutCubic);
 
             if (gameManager.GameState == GameManager.GameStates.MainMenu)
             {

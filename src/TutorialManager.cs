@@ -568,9 +568,10 @@ public class TutorialManager : MonoBehaviour {
                 reverseCounter++;
             }
             yield return new WaitForSeconds(2f);
-            // Only the merged tile is destroyed here; the others are only scaled to zero and stay
-            // under the tower until HideHintPrompt clears it.
-            Destroy(tutorialTiles[tutorialTiles.Count - 1]);
+            for (int i = 0; i < tutorialTiles.Count; i++)
+            {
+                Destroy(tutorialTiles[i]);
+            }
         }
         yield break;
     }

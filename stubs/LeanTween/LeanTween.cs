@@ -34,6 +34,8 @@ public static class LeanTween
 
     public static void cancel(int id) { tweens.RemoveAll(d => d.id == id); }
 
+    public static void cancel(GameObject go) { tweens.RemoveAll(d => d.owner == go); }
+
     // Positions: a RectTransform moves its anchoredPosition (a Vector3 target also sets local z);
     // a GameObject moves its world position (a Vector2 target keeps z).
     public static LTDescr move(GameObject go, Vector3 to, float time) =>

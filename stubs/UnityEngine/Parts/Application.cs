@@ -26,6 +26,9 @@ namespace UnityEngine
 
     public static class Debug
     {
+        // True as in the editor and a development build; a test sets it false to play a release build.
+        public static bool isDebugBuild { get; set; } = true;
+
         public static void Log(object message) { Console.Out.WriteLine(message); }
     }
 }
