@@ -450,7 +450,8 @@ public class ActionsManager : MonoBehaviour
         GameObject parentTileObject = gameManager.GameTiles[index];
         GameTile parentGameTile = parentTileObject.GetComponent<GameTile>();
         GameObject previousTile = parentTileObject;
-        parentGameTile.SetParentGroup(parentGameTile.TileHeight, parentGameTile.TileValue, mergeShapes.Count);
+        // Entry 0 is the tile that stays, so the group has one member fewer than the list.
+        parentGameTile.SetParentGroup(parentGameTile.TileHeight, parentGameTile.TileValue, mergeShapes.Count - 1);
 
         List<GameObject> children = new List<GameObject>();
         float totalHeight = parentGameTile.TileHeight;

@@ -1302,9 +1302,6 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < GameTiles.Count; i++)
         {
-            // Only a single tile can be the final showcase tile, so a group parent is left out.
-            if (GameTiles[i].GetComponent<GameTile>().TileCount > 1) continue;
-
             switch (GameTiles[i].GetComponent<GameTile>().Shape)
             {
                 case Shapes.Square:
@@ -1325,30 +1322,31 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        // The loop picks a random shape among those with a single tile to be the final showcase
-        // tile. A game ends on a drop, and the dropped tile stays single after its merges, so
-        // some shape always has one.
+        // The loop picks a random shape among those with at least two tiles to be the final
+        // showcase tile. It only ends if some shape has two or more tiles. A game ends at ten
+        // tiles, and a group holds at most five, so at least six entries share the four shapes
+        // and by pigeonhole one shape has two.
         List<GameObject> selectedGroup = new List<GameObject>();
         while (true)
         {
             int type = UnityEngine.Random.Range(1, 5);
 
-            if (type == 1 && squareTiles.Count > 0)
+            if (type == 1 && squareTiles.Count > 1)
             {
                 selectedGroup = squareTiles;
                 break;
             }
-            else if (type == 2 && rectangleTiles.Count > 0)
+            else if (type == 2 && rectangleTiles.Count > 1)
             {
                 selectedGroup = rectangleTiles;
                 break;
             }
-            else if (type == 3 && triangleTiles.Count > 0)
+            else if (type == 3 && triangleTiles.Count > 1)
             {
                 selectedGroup = triangleTiles;
                 break;
             }
-            else if (type == 4 && circleTiles.Count > 0)
+            else if (type == 4 && circleTiles.Count > 1)
             {
                 selectedGroup = circleTiles;
                 break;
@@ -1357,7 +1355,8 @@ public class GameManager : MonoBehaviour
 
 
         GameObject finalTile = null;
-        // The chosen list holds single tiles only, so the first pick already has a TileCount of 1.
+        // The loop retries until it lands on a single tile, not a group parent. It relies on the
+        // chosen shape list holding at least one tile whose TileCount is 1.
         while (true)
         {
             finalTile = selectedGroup[UnityEngine.Random.Range(0, selectedGroup.Count)];

@@ -63,6 +63,23 @@ public class LookTests
 
     static BackgroundManager Background { get { return Play.Find<BackgroundManager>(); } }
 
+    /// <summary>Moves chosen by Plan from the tower and the shown actions until the tower holds `value`; `each` runs before every move.</summary>
+    static void PlayTo(Play play, float value, Action each)
+    {
+        GameManager game = Play.Game;
+        Func<int, string> at = i => { Vector3 p = Camera.main.WorldToScreenPoint(game.GameTiles[i].transform.position); return (int)p.x + " " + (int)p.y; };
+        for (int n = 0; n < 80 && game.GetTotalTowerValue() < value && game.GameState == GameManager.GameStates.Gameplay; n++)
+        {
+            each();
+            Plan(Play.Tower().ToList(), game.Actions, 4, true, out int move);
+            play.Run(move == 0 ? "tap 540 1500\ntap 540 1500" : move == 1 ? "drag 900 1400 900 700" : move == 2 ? "drag 900 700 900 1400"
+                : "drag " + string.Join(" ", Enumerable.Range(move / 10 % 10, move % 10 - move / 10 % 10 + 1).Select(at)) + " 100 " + at(move % 10).Split(' ')[1]);
+            for (int k = 0; k < 60 && !(game.InputReady && Play.Find<InputManager>().InputType == InputTypes.Idle); k++) play.Run("wait 0.25");
+            play.Run("wait 0.5");
+        }
+        Assert.True(game.GetTotalTowerValue() >= value, string.Join(",", Play.Tower()));
+    }
+
     [Fact]
     public void V1_SkinChangeReplacesTheBackgroundAndItsPartsAnimate()
     {
@@ -137,19 +154,21 @@ public class LookTests
                     break;
                 case Skins.Animal:
                     Assert.Equal(-1126f, bg.MountainCharacter.anchoredPosition.y, 1);
+                    // A peek cut short by a new game comes again after its time of play. The first return to
+                    // the menu turns it two skins on (the first unlock), so the arrows come back.
+                    play.Run("click MenuButton\nwait 1\nclick Quit\nwait 12\nclick LeftArrow\nwait 2\nclick LeftArrow\nwait 2\nclick PlayButton\nwait 48");
+                    bg = Background;
+                    Assert.True(bg.MountainCharacter.anchoredPosition.y > -1126f);
+                    play.Run("click MenuButton\nwait 1\nclick Quit");
+                    for (int k = 0; k < 40 && !Play.Menu.MenuInputReady; k++) play.Run("wait 0.25");
+                    play.Run("click PlayButton\nwait 50");
+                    Assert.Equal(68f, bg.MountainCharacter.anchoredPosition.y, 1);
                     // Each move chosen from the tower and the shown actions until the tower holds 200: the sun sets and the after-images show.
-                    Func<int, string> at = i => { Vector3 p = Camera.main.WorldToScreenPoint(game.GameTiles[i].transform.position); return (int)p.x + " " + (int)p.y; };
-                    for (int n = 0; n < 80 && game.GetTotalTowerValue() < 200 && game.GameState == GameManager.GameStates.Gameplay; n++)
+                    PlayTo(play, 200, () =>
                     {
                         Assert.Equal(733f, bg.Sun.rectTransform.anchoredPosition.y, 1);
                         Assert.Equal(0f, bg.BackgroundAfter.color.a, 3);
-                        Plan(Play.Tower().ToList(), game.Actions, 4, true, out int move);
-                        play.Run(move == 0 ? "tap 540 1500\ntap 540 1500" : move == 1 ? "drag 900 1400 900 700" : move == 2 ? "drag 900 700 900 1400"
-                            : "drag " + string.Join(" ", Enumerable.Range(move / 10 % 10, move % 10 - move / 10 % 10 + 1).Select(at)) + " 100 " + at(move % 10).Split(' ')[1]);
-                        for (int k = 0; k < 60 && !(game.InputReady && Play.Find<InputManager>().InputType == InputTypes.Idle); k++) play.Run("wait 0.25");
-                        play.Run("wait 0.5");
-                    }
-                    Assert.True(game.GetTotalTowerValue() >= 200, string.Join(",", Play.Tower()));
+                    });
                     play.Run("wait 1.5");
                     Assert.Equal(200f, bg.Sun.rectTransform.anchoredPosition.y, 1);
                     Assert.Equal(1f, bg.BackgroundAfter.color.a, 3);
@@ -160,6 +179,9 @@ public class LookTests
                     play.Run("wait 2");
                     Assert.Contains(bg.Blinking1, b => b.GetComponent<Image>().color.a > 0f);
                     Assert.DoesNotContain(bg.Blinking2, b => b.GetComponent<Image>().color.a > 0f);
+                    bg.StopBlink();   // a stopped blink lets the light blink again
+                    Assert.DoesNotContain(bg.Blinking1, b => b.blinking);
+                    PlayTo(play, 80, () => { });
                     break;
                 case Skins.Obveren:
                     Assert.Equal(Vector3.one, bg.Puddle.transform.localScale);
@@ -196,12 +218,12 @@ public class LookTests
                 }
             }
             Assert.Equal(GameManager.GameStates.GameOver, game.GameState);
-            if (skin == Skins.Quavolia)   // the tower passed 30, the first mask value, not 80
+            if (skin == Skins.Quavolia)   // the tower passed 80, the second mask value, not 160
             {
-                Assert.True(bg.QuavoliaLayer2[0].gameObject.activeSelf);
-                Assert.Equal(bg.BackgroundQuavoliaGroup.transform, bg.QuavoliaLayer2[1].parent);
+                Assert.True(bg.QuavoliaLayer2[0].gameObject.activeSelf && bg.QuavoliaLayer3[0].gameObject.activeSelf);
+                Assert.Equal(bg.BackgroundQuavoliaGroup.transform, bg.QuavoliaLayer3[1].parent);
                 Assert.Equal(0.5f, bg.QuavoliaMasks[0].fillAmount, 2);
-                Assert.False(bg.QuavoliaLayer3[0].gameObject.activeSelf);
+                Assert.False(bg.QuavoliaLayer4[0].gameObject.activeSelf);
             }
             bool eyesHidden = false, dogHidden = false, cloudsHidden = false;
             for (int k = 0; k < 100 && game.GameState != GameManager.GameStates.MainMenu; k++)
@@ -245,7 +267,7 @@ public class LookTests
                     Assert.Equal(0f, bg.blueSkyClouds.anchoredPosition.y, 1);
                     break;
                 case Skins.Quavolia:
-                    Assert.False(bg.QuavoliaLayer2[0].gameObject.activeSelf);
+                    Assert.False(bg.QuavoliaLayer2[0].gameObject.activeSelf || bg.QuavoliaLayer3[0].gameObject.activeSelf);
                     break;
                 case Skins.Animal:
                     Assert.Equal(68f, bg.MountainCharacter.anchoredPosition.y, 1);

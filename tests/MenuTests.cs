@@ -157,9 +157,12 @@ public class MenuTests
             play.Run("click AddGold\nclick AddGold\nclick CloseButton\nwait 1\nclick LeftArrow\nwait 2\nclick LeftArrow\nwait 2\nclick LeftArrow\nwait 2\nclick PlayButtonLocked\nwait 1\nclick PlayButton\nwait 10");
             Assert.Equal(Skins.Obveren, Play.Find<SkinManager>().CurrentSkinData.SkinName);
             float[] tower = Play.Tower();
+            play.Run("key U\nwait 2");   // before any move: nothing to rewind, the play screen stays
+            Assert.True(Play.Game.GroupIndicator.activeSelf);
+            Assert.Equal("", play.Errors.ToString());
             play.Run("tap 540 1500\ntap 540 1500\nwait 3");
             Assert.NotEqual(tower, Play.Tower());
-            play.Run("key U\nwait 5");
+            play.Run("key U\nkey U\nwait 5");   // the second press comes while the rewind runs
             Assert.Equal(tower, Play.Tower());
             Background_ObverenRipple ripple = Play.Find<BackgroundManager>().Ripples.Last();
             Assert.Equal(2.8f, ripple.transform.localScale.x, 2);
@@ -182,6 +185,20 @@ public class MenuTests
             Assert.Contains("Text GoldCount: 50", play.Run("click HardResetButton\nwait 8"));
             Assert.Contains("Text UndoCount: 3", play.Run("key J\nkey D\nwait 8"));
             Assert.Equal(MainMenuManager.PlayButtonTypes.First, Play.Menu.PlayType);
+
+            // In a release build the debug keys do nothing.
+            UnityEngine.Debug.isDebugBuild = false;
+            try
+            {
+                screen = play.Run("click AddScoreButton\nkey D\nwait 8\nkey G\nkey F");
+                Assert.Equal(1000f, Play.Menu.TotalPlayerScore);
+                Assert.Contains("Text UndoCount: 3", screen);
+                Assert.Contains("Text GoldCount: 50", screen);
+            }
+            finally
+            {
+                UnityEngine.Debug.isDebugBuild = true;
+            }
         }
     }
 

@@ -179,5 +179,18 @@ public class PlayMovesTests
             Assert.True(Play.Menu.GoldButton.gameObject.activeInHierarchy);
             Assert.Equal(last, Play.Tower());
         }
+
+        // A 6 dropped onto a group of 4 and 2 below it merges; undo brings back the group of two.
+        using (Play play = Game(12, 7))
+        {
+            Assert.Equal(new float[] { 2, 16, 4, 2 }, Play.Tower());
+            string t3 = At(3);
+            play.Run("drag " + At(2) + " " + t3 + " 100 " + t3.Split(' ')[1] + "\nwait 3\n" + DoubleTap);
+            Assert.Equal(new float[] { 2, 16, 12 }, Play.Tower());
+            play.Run("click UndoButton\nwait 6");
+            Assert.Equal(new float[] { 2, 16, 6 }, Play.Tower());
+            Assert.Equal(2f, Play.Game.GameTiles[2].GetComponent<GameTile>().TileCount);
+            Assert.Equal("6", Play.Text("RemainingTilesCount"));
+        }
     }
 }

@@ -112,6 +112,15 @@ public class ServiceTests
             Assert.Equal("100", Play.Menu.GoldCount.text);
             Assert.False(Offered);
             Assert.True(Play.Game.InputReady);
+
+            // Back in the menu and the scene loaded again: one show rewards once, through the new component only.
+            play.Run("click MenuButton\nwait 1\nclick Quit\nwait 10\nscene 0\nwait 10\n" + MenuOffer);
+            int completed = Regex.Matches(play.Log.ToString(), "Ad completed").Count;
+            ads = Play.Find<AdManager_GoogleMethodOld>();
+            ads.LoadRewardBasedAd();
+            ads.ShowRewardBasedAd();
+            Assert.Contains("Text GoldCount: 150", play.Run("wait 1"));
+            Assert.Equal(completed + 1, Regex.Matches(play.Log.ToString(), "Ad completed").Count);
         }
     }
 
