@@ -233,7 +233,7 @@ public class GameManager : MonoBehaviour
 
     private void Update()
     {
-        if(Input.GetKeyUp(KeyCode.Space))
+        if(Debug.isDebugBuild && Input.GetKeyUp(KeyCode.Space))
         {
             backgroundManager.TileLanded(GetTotalTowerValue());
         }
