@@ -40,7 +40,7 @@ public class BackgroundManager : MonoBehaviour
     public RectTransform MountainCharacter;
     private float showMountainTimer;
     private Vector2 ShowMountainCharacterPosition = new Vector2(-380f, 68f);
-    private Vector2 HideMountainCharacterPosition = new Vector3(-380f, -1126f);
+    private Vector2 HideMountainCharacterPosition = new Vector2(-380f, -1126f);
     private float showMountainTargetTimer = 45f;
     IEnumerator c_PeakCharacter;
 
@@ -146,13 +146,12 @@ public class BackgroundManager : MonoBehaviour
 
                 // Moves each eye from its Max at the top of the fall to its Min at the bottom. At
                 // 0.5 the right eye sits at -41.62 - 11.28 * 0.5 = -47.26, near rightEyeStart.
-                float zeroValueY = rightEyeMax - (rightEyeMax - rightEyeMin) * heightPercentage;
-                // Holds the left eye's Y even though it is named X; at 0.5 it is -60 - 14.29 * 0.5
-                // = -67.145.
-                float zeroValueX = leftEyeMax - (leftEyeMax - leftEyeMin) * heightPercentage;
+                float rightEyeY = rightEyeMax - (rightEyeMax - rightEyeMin) * heightPercentage;
+                // At 0.5 the left eye sits at -60 - 14.29 * 0.5 = -67.145.
+                float leftEyeY = leftEyeMax - (leftEyeMax - leftEyeMin) * heightPercentage;
 
-                RightEye.anchoredPosition = new Vector2(RightEye.anchoredPosition.x, zeroValueY);
-                LeftEye.anchoredPosition = new Vector2(LeftEye.anchoredPosition.x, zeroValueX);
+                RightEye.anchoredPosition = new Vector2(RightEye.anchoredPosition.x, rightEyeY);
+                LeftEye.anchoredPosition = new Vector2(LeftEye.anchoredPosition.x, leftEyeY);
             }
 
             // The idle count only runs while input is ready and fewer than five tiles are on the
@@ -379,8 +378,8 @@ public class BackgroundManager : MonoBehaviour
         {
             // Turns the group by up to 25 degrees about Y, in the direction opposite to the sign
             // of percentage; percentage 0.4 gives -10 degrees.
-            float direction = QuavoliaEdgeRotation * percentage * -1;
-            BackgroundQuavoliaGroup.transform.localEulerAngles = new Vector2(0, direction);
+            float rotation = QuavoliaEdgeRotation * percentage * -1;
+            BackgroundQuavoliaGroup.transform.localEulerAngles = new Vector2(0, rotation);
         }
     }
 
@@ -528,12 +527,11 @@ public class BackgroundManager : MonoBehaviour
     {
         if (show)
         {
-            // These show positions go with leftEyeStart and rightEyeStart, -66 and -47; keep them
-            // matching so the eyes line up with where RewindComplete puts them.
+            // The eyes show at leftEyeStart and rightEyeStart, where RewindComplete puts them.
             LeanTween.moveY(DogBody.rectTransform, -185, 2f).setEase(LeanTweenType.easeOutSine);
             LeanTween.moveY(Table.rectTransform, -4, 2f).setEase(LeanTweenType.easeOutSine);
-            LeanTween.moveY(LeftEye, -66f, 2f).setEase(LeanTweenType.easeOutSine);
-            LeanTween.moveY(RightEye, -47f, 2f).setEase(LeanTweenType.easeOutSine);
+            LeanTween.moveY(LeftEye, leftEyeStart, 2f).setEase(LeanTweenType.easeOutSine);
+            LeanTween.moveY(RightEye, rightEyeStart, 2f).setEase(LeanTweenType.easeOutSine);
         }
         else
         {
@@ -767,12 +765,12 @@ public class BackgroundManager : MonoBehaviour
 
         // The viewport point lies just left of the background camera's view, so the pillar starts
         // and ends off screen.
-        Vector3 zeroPosition = BackgroundCamera.ViewportToWorldPoint(new Vector2(-.17f, .18f));
+        Vector3 offscreenPosition = BackgroundCamera.ViewportToWorldPoint(new Vector2(-.17f, .18f));
 
         // A tween with zero duration places the pillar at its start straight away, before it
         // slides in.
-        LeanTween.move(Pillar, new Vector3(zeroPosition.x - 2f, zeroPosition.y + .05f, 73f), 0f);
-        LeanTween.move(Pillar, new Vector3(zeroPosition.x + .1f, zeroPosition.y + 1.8f, 73f), 1f).setEase(LeanTweenType.easeOutSine);
+        LeanTween.move(Pillar, new Vector3(offscreenPosition.x - 2f, offscreenPosition.y + .05f, 73f), 0f);
+        LeanTween.move(Pillar, new Vector3(offscreenPosition.x + .1f, offscreenPosition.y + 1.8f, 73f), 1f).setEase(LeanTweenType.easeOutSine);
 
         yield return new WaitForSeconds(2f);
 
@@ -788,7 +786,7 @@ public class BackgroundManager : MonoBehaviour
         
         yield return new WaitForSeconds(2f);
 
-        LeanTween.move(Pillar, new Vector3(zeroPosition.x - 2f, zeroPosition.y + .05f, 73f), 2f);
+        LeanTween.move(Pillar, new Vector3(offscreenPosition.x - 2f, offscreenPosition.y + .05f, 73f), 2f);
         yield return new WaitForSeconds(2f);
         pillarShow = false;
     }
@@ -879,7 +877,7 @@ public class BackgroundManager : MonoBehaviour
 
             // The int overload gives a start height from -3 to 2; each line climbs by 2 as it
             // crosses from X -5 to 5.
-            int random = Random.Range(-3, 3);
+            int startY = Random.Range(-3, 3);
             for(int i = 0; i < movingLine.Count; i++)
             {
                 int index = KuehLines.IndexOf(movingLine[i]);
@@ -889,20 +887,20 @@ public class BackgroundManager : MonoBehaviour
                 KuehLinesMoving[index] = true;
                 if(i == 0)
                 {
-                    movingLine[i].transform.localPosition = new Vector2(-5, random);
-                    LeanTween.move(movingLine[i], new Vector2(5, random + 2), 2f);
+                    movingLine[i].transform.localPosition = new Vector2(-5, startY);
+                    LeanTween.move(movingLine[i], new Vector2(5, startY + 2), 2f);
                 }
                 else if (i == 1)
                 {
                     // The second and third lines sit 0.25 above and below the first and start 0.1
                     // and 0.2 seconds later, so the three move as a staggered group.
-                    movingLine[i].transform.localPosition = new Vector2(-5, random + .25f);
-                    LeanTween.move(movingLine[i], new Vector2(5, random + 2 + .25f), 2f).setDelay(.1f);
+                    movingLine[i].transform.localPosition = new Vector2(-5, startY + .25f);
+                    LeanTween.move(movingLine[i], new Vector2(5, startY + 2 + .25f), 2f).setDelay(.1f);
                 }
                 else if (i == 2)
                 {
-                    movingLine[i].transform.localPosition = new Vector2(-5, random - .25f);
-                    LeanTween.move(movingLine[i], new Vector2(5, random + 2 - .25f), 2f).setDelay(.2f);
+                    movingLine[i].transform.localPosition = new Vector2(-5, startY - .25f);
+                    LeanTween.move(movingLine[i], new Vector2(5, startY + 2 - .25f), 2f).setDelay(.2f);
                 }
 
                 StartCoroutine(C_GrowShrinkLine(movingLine[i], index));

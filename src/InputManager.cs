@@ -480,10 +480,10 @@ public class InputManager : MonoBehaviour {
 				moveToPoint = new Vector3 (swapTransform.localPosition.x, startSwapPosition.y + (swapY * multi), cornerPoint);
 			}
 			if (rawSwapPoint > totalSwapDistance - cornerPoint) {
-				// swapX is negative here, so z goes from cornerPoint back down to 0 on the final
+				// swapZ is negative here, so z goes from cornerPoint back down to 0 on the final
 				// leg.
-				float swapX = totalSwapDistance - cornerPoint - rawSwapPoint;
-				moveToPoint = new Vector3 (swapTransform.localPosition.x, endSwapPosition.y, cornerPoint + swapX);
+				float swapZ = totalSwapDistance - cornerPoint - rawSwapPoint;
+				moveToPoint = new Vector3 (swapTransform.localPosition.x, endSwapPosition.y, cornerPoint + swapZ);
 			}
 		}
 
@@ -491,19 +491,19 @@ public class InputManager : MonoBehaviour {
 		// tiles gives 0.1 + 0.5 = 0.6 units per frame.
 		float finalSwapSpeed = swapSpeed + (gameTileCount * 0.05f);
 
-		Vector3 tileMoveToPoint = swapTransform.localPosition;
+		Vector3 tilePosition = swapTransform.localPosition;
 		Vector3 tileMovingTowardsPoint = Vector3.zero;
 
 		// The tile may only change height while it sits at the corner depth. Otherwise it first
 		// moves in z, so it never cuts through neighbouring tiles.
-		if (moveToPoint.y == tileMoveToPoint.y) {
-			tileMovingTowardsPoint = new Vector3 (tileMoveToPoint.x, tileMoveToPoint.y, moveToPoint.z);
-		} else if (moveToPoint.y != tileMoveToPoint.y) {
-			if (tileMoveToPoint.z >= cornerPoint - 0.001f) {
-				tileMovingTowardsPoint = new Vector3 (tileMoveToPoint.x, moveToPoint.y, cornerPoint);
+		if (moveToPoint.y == tilePosition.y) {
+			tileMovingTowardsPoint = new Vector3 (tilePosition.x, tilePosition.y, moveToPoint.z);
+		} else if (moveToPoint.y != tilePosition.y) {
+			if (tilePosition.z >= cornerPoint - 0.001f) {
+				tileMovingTowardsPoint = new Vector3 (tilePosition.x, moveToPoint.y, cornerPoint);
 			}
-			else if (tileMoveToPoint.z < cornerPoint - 0.001f) {
-				tileMovingTowardsPoint = new Vector3 (tileMoveToPoint.x, tileMoveToPoint.y, cornerPoint);
+			else if (tilePosition.z < cornerPoint - 0.001f) {
+				tileMovingTowardsPoint = new Vector3 (tilePosition.x, tilePosition.y, cornerPoint);
 			}
 		}
 
@@ -843,14 +843,14 @@ public class InputManager : MonoBehaviour {
 			offset = gameManager.rectangleOffset;
 		}
 
-		float fix = 1.4f;
+		float gap = 1.4f;
 		if (skinManager.CurrentSkinData.SkinName == Skins.Karasawa) {
-			fix = 2.8f;
+			gap = 2.8f;
 		}
 
 		// The label is placed left of the highest grouped tile. Karasawa uses a wider gap, and
 		// rectangles get an extra offset on every skin but Quavolia.
-		GroupValue.transform.localPosition = new Vector3 (highestTilePosition.x - (fix + offset), highestTilePosition.y, 0.25f); 
+		GroupValue.transform.localPosition = new Vector3 (highestTilePosition.x - (gap + offset), highestTilePosition.y, 0.25f); 
 	}
 
 	public void UpdateGroupValue(GameObject tile, bool add) {
@@ -932,8 +932,8 @@ public class InputManager : MonoBehaviour {
 
 		startEdgePosition = mouseStartPosition;
 		endEdgePosition = new Vector3 (mouseStartPosition.x + horizontalSwipeDistance, mouseStartPosition.y, mouseStartPosition.z);
-		Vector3 towerOuterPosition = ScreenCamera.ScreenToWorldPoint (Camera.main.WorldToScreenPoint(gameManager.GameTiles [gameManager.GameTiles.Count - 1].transform.position));
-		EdgeMode.transform.position = new Vector2 (1f, towerOuterPosition.y);
+		Vector3 towerTopPosition = ScreenCamera.ScreenToWorldPoint (Camera.main.WorldToScreenPoint(gameManager.GameTiles [gameManager.GameTiles.Count - 1].transform.position));
+		EdgeMode.transform.position = new Vector2 (1f, towerTopPosition.y);
 
 		ShowEdgeMode (true);
 	}
@@ -943,10 +943,10 @@ public class InputManager : MonoBehaviour {
 		// and masks the tiles together.
 		if (EdgeDot.anchoredPosition.x <= EdgeCornerHolder.anchoredPosition.x) {
 			if (EdgeDot.anchoredPosition.y == EdgeCornerHolder.anchoredPosition.y) {
-				float percentageManager = Mathf.Clamp ((mouseCurrentPosition.x - startEdgePosition.x) / (endEdgePosition.x - startEdgePosition.x), 0, 1f);
-				TurnTower (percentageManager);
-				MaskTiles (percentageManager);
-				EdgeDot.anchoredPosition = new Vector2 (percentageManager * EdgeCornerHolder.anchoredPosition.x, 0);
+				float percentage = Mathf.Clamp ((mouseCurrentPosition.x - startEdgePosition.x) / (endEdgePosition.x - startEdgePosition.x), 0, 1f);
+				TurnTower (percentage);
+				MaskTiles (percentage);
+				EdgeDot.anchoredPosition = new Vector2 (percentage * EdgeCornerHolder.anchoredPosition.x, 0);
 			}
 		}
 
@@ -955,16 +955,16 @@ public class InputManager : MonoBehaviour {
 		if (EdgeDot.anchoredPosition.x == EdgeCornerHolder.anchoredPosition.x && edgeAvailable) {
 			float startPosition = startEdgePosition.y;
 			float endPosition = startEdgePosition.y - verticalSwipeDistanceEdge;
-			float percentageManager = Mathf.Clamp ((mouseCurrentPosition.y - startPosition) / (endPosition - startPosition), 0, 1f);
-			EdgeDot.anchoredPosition = new Vector2 (EdgeCornerHolder.anchoredPosition.x, EdgeCornerHolder.anchoredPosition.y + ((EdgeConfirmationHolder.anchoredPosition.y - EdgeCornerHolder.anchoredPosition.y) * percentageManager));
+			float percentage = Mathf.Clamp ((mouseCurrentPosition.y - startPosition) / (endPosition - startPosition), 0, 1f);
+			EdgeDot.anchoredPosition = new Vector2 (EdgeCornerHolder.anchoredPosition.x, EdgeCornerHolder.anchoredPosition.y + ((EdgeConfirmationHolder.anchoredPosition.y - EdgeCornerHolder.anchoredPosition.y) * percentage));
 			EdgeVerticalLine.gameObject.SetActive (true);
 			EdgeConfirmationHolder.gameObject.SetActive (true);
 		}
 
-		float fix = 5f;
+		float holderTolerance = 5f;
 
 		// The holder counts as reached within 5 UI units above its position.
-		if (EdgeDot.anchoredPosition.y <= EdgeConfirmationHolder.anchoredPosition.y + fix) {
+		if (EdgeDot.anchoredPosition.y <= EdgeConfirmationHolder.anchoredPosition.y + holderTolerance) {
 			edgeDotInHolder = true;
 		} else {
 			edgeDotInHolder = false;
