@@ -567,7 +567,7 @@ public class GameManager : MonoBehaviour
 
 
         // Updates necessary information before the tile is about to land
-        actionManager.AddNewActionValues((int)Actions[0]);
+        actionManager.AddNewActionValues(Actions[0]);
         UpdateRemainingTiles(-1);
         Vector2 groundPosition = cameraManager.GetGroundPosition();
         // The landing height is the ground plus the height of the current stack. This is computed
@@ -945,7 +945,7 @@ public class GameManager : MonoBehaviour
                 mergeTileValues.Add(new List<float>());
                 mergeTileDirection.Add(new List<Directions>());
 
-                mergeTileIndex[mergeTileIndex.Count - 1].Add((int)GameTiles.IndexOf(tileToSave));
+                mergeTileIndex[mergeTileIndex.Count - 1].Add(GameTiles.IndexOf(tileToSave));
 
                 mergeTileShapes[mergeTileShapes.Count - 1].Add(gameTile2.Shape);
                 mergeTileShapes[mergeTileShapes.Count - 1].Add(gameTile1.Shape);
@@ -962,7 +962,7 @@ public class GameManager : MonoBehaviour
                 mergeTileEdgeValues.Add(new List<float>());
                 mergeTileEdgeDirection.Add(new List<Directions>());
 
-                mergeTileEdgeIndex[mergeTileEdgeIndex.Count - 1].Add((int)GameTiles.IndexOf(tileToSave));
+                mergeTileEdgeIndex[mergeTileEdgeIndex.Count - 1].Add(GameTiles.IndexOf(tileToSave));
 
                 mergeTileEdgeShapes[mergeTileEdgeShapes.Count - 1].Add(gameTile2.Shape);
                 mergeTileEdgeShapes[mergeTileEdgeShapes.Count - 1].Add(gameTile1.Shape);
@@ -1056,7 +1056,7 @@ public class GameManager : MonoBehaviour
 
                 for (int i = 0; i < tileHeights.Count; i++)
                 {
-                    mergeTileIndex[mergeTileIndex.Count - 1].Add((int)GameTiles.IndexOf(tileToSave));
+                    mergeTileIndex[mergeTileIndex.Count - 1].Add(GameTiles.IndexOf(tileToSave));
 
                     mergeTileShapes[mergeTileShapes.Count - 1].Add(tileHeights[i].GetComponent<GameTile>().Shape);
                     mergeTileValues[mergeTileValues.Count - 1].Add(tileHeights[i].GetComponent<GameTile>().TileValue);
@@ -1076,7 +1076,7 @@ public class GameManager : MonoBehaviour
 
                 for (int i = 0; i < tileHeights.Count; i++)
                 {
-                    mergeTileEdgeIndex[mergeTileEdgeIndex.Count - 1].Add((int)GameTiles.IndexOf(tileToSave));
+                    mergeTileEdgeIndex[mergeTileEdgeIndex.Count - 1].Add(GameTiles.IndexOf(tileToSave));
 
                     mergeTileEdgeShapes[mergeTileEdgeShapes.Count - 1].Add(tileHeights[i].GetComponent<GameTile>().Shape);
                     mergeTileEdgeValues[mergeTileEdgeValues.Count - 1].Add(tileHeights[i].GetComponent<GameTile>().TileValue);
@@ -1171,7 +1171,7 @@ public class GameManager : MonoBehaviour
                     // In this branch the group sits below the single tile and is the one removed.
                     // The saved tile then slides down one place, so the index is recorded as one
                     // below its current position.
-                    mergeTileIndex[mergeTileIndex.Count - 1].Add((int)GameTiles.IndexOf(tileToSave) - 1);
+                    mergeTileIndex[mergeTileIndex.Count - 1].Add(GameTiles.IndexOf(tileToSave) - 1);
 
                     mergeTileShapes[mergeTileShapes.Count - 1].Add(tileHeights[i].GetComponent<GameTile>().Shape);
                     mergeTileValues[mergeTileValues.Count - 1].Add(tileHeights[i].GetComponent<GameTile>().TileValue);
@@ -1193,7 +1193,7 @@ public class GameManager : MonoBehaviour
 
                 for (int i = 0; i < tileHeights.Count; i++)
                 {
-                    mergeTileEdgeIndex[mergeTileEdgeIndex.Count - 1].Add((int)GameTiles.IndexOf(tileToSave) - 1);
+                    mergeTileEdgeIndex[mergeTileEdgeIndex.Count - 1].Add(GameTiles.IndexOf(tileToSave) - 1);
 
                     mergeTileEdgeShapes[mergeTileEdgeShapes.Count - 1].Add(tileHeights[i].GetComponent<GameTile>().Shape);
                     mergeTileEdgeValues[mergeTileEdgeValues.Count - 1].Add(tileHeights[i].GetComponent<GameTile>().TileValue);
@@ -1508,22 +1508,22 @@ public class GameManager : MonoBehaviour
                 finalTile.GetComponent<GameTile>().SetTileValue(finalTowerValue);
 
                 finalTile.GetComponent<Rigidbody>().isKinematic = true;
-                float zOffset = 0f;
+                float xDirection = 0f;
 
                 if (finalTile.GetComponent<GameTile>().Shape == Shapes.Rectangle)
                 {
                     // A rectangle final tile is placed on a random side offset, plus or minus
                     // rectangleOffset, to match how rectangles sit in the tower.
-                    zOffset = 1f;
+                    xDirection = 1f;
 
                     if(UnityEngine.Random.Range(0f, 1f) <= 0.5f)
                     {
-                        zOffset = -1f;
+                        xDirection = -1f;
                     }
                 }
 
                 Tower.transform.position = Vector3.zero;
-                LeanTween.moveLocal(finalTile, new Vector3(rectangleOffset * zOffset, -2f, 0f), 1f);
+                LeanTween.moveLocal(finalTile, new Vector3(rectangleOffset * xDirection, -2f, 0f), 1f);
                 LeanTween.rotateLocal(finalTile, new Vector3(25, 30, 0), 0.9f);
                 LeanTween.scale(finalTile, new Vector3(1.5f, 1.5f, 1.5f), 1f);
             }
@@ -1870,18 +1870,18 @@ public class GameManager : MonoBehaviour
         }           // Removes any positions that are exactly the same
 
 
-        float speed = 1.0f;         // Sets intial value for speed
+        float moveTime = 1.0f;      // Sets intial value for moveTime
 
         // Samples are played newest to oldest. Each hop's duration is its distance times 0.2, so a
         // tile 1 unit from its previous sample takes 0.2 seconds.
         for (int i = positions.Count - 1; i > 0; i--)
         {
-            speed = GetMoveTime(positions[i], positions[i - 1], 0.2f);
+            moveTime = GetMoveTime(positions[i], positions[i - 1], 0.2f);
 
-            LeanTween.moveLocal(tile, positions[i - 1], speed);
-            LeanTween.rotateLocal(tile, rotations[i - 1], speed);
+            LeanTween.moveLocal(tile, positions[i - 1], moveTime);
+            LeanTween.rotateLocal(tile, rotations[i - 1], moveTime);
 
-            yield return new WaitForSeconds(speed);
+            yield return new WaitForSeconds(moveTime);
         }
 
         yield return null;

@@ -322,12 +322,12 @@ public class MainMenuManager : MonoBehaviour
                 targetPosition = new Vector3(newTile.transform.localPosition.x, topTile.transform.localPosition.y + topTile.TileHeight, 0);
             }
 
-            float speed = gameManager.GetMoveTime(newTile.transform.localPosition,
+            float moveTime = gameManager.GetMoveTime(newTile.transform.localPosition,
                                                   targetPosition,
                                                   gameManager.tileFallSpeed);
-            LeanTween.moveLocal(newTile, targetPosition, speed).setEase(LeanTweenType.easeInQuad);
+            LeanTween.moveLocal(newTile, targetPosition, moveTime).setEase(LeanTweenType.easeInQuad);
             MenuTiles.Add(newTile);
-            yield return new WaitForSeconds(speed);
+            yield return new WaitForSeconds(moveTime);
             yield return StartCoroutine(gameManager.C_BounceTower(MenuTiles));
 
         }
@@ -547,13 +547,13 @@ public class MainMenuManager : MonoBehaviour
         TotalPlayerScore += scoreToAdd;
         data.totalScore = TotalPlayerScore;
 
-        bool lastplayed = false;
+        bool newHighscoreBonus = false;
         if (scoreToAdd > data.highscore)
         {
             data.highscore = scoreToAdd;
             if (TotalPlayerScore >= 200f)
             {
-                lastplayed = true;
+                newHighscoreBonus = true;
             }
         }
 
@@ -671,7 +671,7 @@ public class MainMenuManager : MonoBehaviour
         bf.Serialize(file, data);
         file.Close();
 
-        if (lastplayed)
+        if (newHighscoreBonus)
         {
             UpdateGold(35);
         }
@@ -868,7 +868,7 @@ public class MainMenuManager : MonoBehaviour
             }
 
             GameObject shapePrefab = skinManager.GetMenuShapPrefab(ConvertStringToShape(SavedShapes[i]));
-            GameObject shape = (GameObject)Instantiate(shapePrefab, cameraManager.GetSpawnPosition(), Quaternion.identity);
+            GameObject shape = Instantiate(shapePrefab, cameraManager.GetSpawnPosition(), Quaternion.identity);
             shape.transform.parent = MenuTower.transform;
             shape.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
             shape.GetComponent<GameTile>().skinManager = skinManager;
@@ -887,8 +887,8 @@ public class MainMenuManager : MonoBehaviour
                 shape.transform.localPosition = new Vector2(horizontalPos * sign, shape.transform.localPosition.y);
             }
 
-            Vector2 g = cameraManager.GetGroundPosition();
-            shape.transform.localPosition = new Vector2(shape.transform.localPosition.x, g.y + GetMenuTowerHeight());
+            Vector2 groundPosition = cameraManager.GetGroundPosition();
+            shape.transform.localPosition = new Vector2(shape.transform.localPosition.x, groundPosition.y + GetMenuTowerHeight());
             MenuTiles.Add(shape);
         }
     }
@@ -896,7 +896,7 @@ public class MainMenuManager : MonoBehaviour
     {
         List<GameObject> tempMenuTiles = new List<GameObject>();
         float lastHeight = 0;
-        Vector2 g = cameraManager.GetGroundPosition();
+        Vector2 groundPosition = cameraManager.GetGroundPosition();
 
         for (int i = 0; i < MenuTiles.Count; i++)
         {
@@ -904,8 +904,8 @@ public class MainMenuManager : MonoBehaviour
             GameTile oldTile = MenuTiles[i].GetComponent<GameTile>();
             GameObject shapePrefab = skinManager.GetMenuShapPrefab(oldTile.Shape);
             
-            GameObject shape = (GameObject)Instantiate(shapePrefab, new Vector2(-100, -100), Quaternion.identity, MenuTower.transform);
-            shape.transform.localPosition = new Vector2(0, g.y + lastHeight);
+            GameObject shape = Instantiate(shapePrefab, new Vector2(-100, -100), Quaternion.identity, MenuTower.transform);
+            shape.transform.localPosition = new Vector2(0, groundPosition.y + lastHeight);
             shape.transform.localEulerAngles = new Vector3(0f, 0f, 0f);
             shape.GetComponent<GameTile>().skinManager = skinManager;
             shape.GetComponent<GameTile>().SetTileValue(oldTile.TileValue);
@@ -1667,23 +1667,19 @@ public class MainMenuManager : MonoBehaviour
 
     private float GetProgressPercentage(int barIndex)
     {
-        float progressThePoints = 0f;
         if (barIndex == 0)
         {
-            progressThePoints = TotalPlayerScore;
-            return progressThePoints / SkinUnlockValues[0];
+            return TotalPlayerScore / SkinUnlockValues[0];
         }
 
         else if (barIndex == 1 && ProgressBars[0].fillAmount == 1f)
         {
-            progressThePoints = TotalPlayerScore;
-            return progressThePoints / SkinUnlockValues[1];
+            return TotalPlayerScore / SkinUnlockValues[1];
         }
 
         else if (barIndex == 2 && ProgressBars[1].fillAmount == 1f)
         {
-            progressThePoints = TotalPlayerScore;
-            return progressThePoints / SkinUnlockValues[SkinUnlockValues.Count - 1];
+            return TotalPlayerScore / SkinUnlockValues[SkinUnlockValues.Count - 1];
         }
 
         return 0f;
@@ -1909,9 +1905,9 @@ public class MainMenuManager : MonoBehaviour
             file.Close();
         }
 
-        BinaryFormatter causeINeedTowers = new BinaryFormatter();
+        BinaryFormatter towerFormatter = new BinaryFormatter();
         FileStream towersFile = File.Open(Application.persistentDataPath + playerTowerFileLocation, FileMode.Open);
-        playerTower = (PlayerTower)causeINeedTowers.Deserialize(towersFile);
+        playerTower = (PlayerTower)towerFormatter.Deserialize(towersFile);
         towersFile.Close();
 
         actionManager.OverrideActions(playerTower.ActionList, playerTower.ActionValues);
