@@ -368,7 +368,7 @@ public class ActionsManager : MonoBehaviour
         referenceGameTile.SetTileValue(mergeValues[0]);
 
         //Initializes a new tile for the spawn tile
-        GameObject splitTileObject = Instantiate(skinManager.GetMenuShapPrefab(mergeShapes[1]),gameManager.Tower.transform) as GameObject;
+        GameObject splitTileObject = Instantiate(skinManager.GetMenuShapPrefab(mergeShapes[1]),gameManager.Tower.transform);
         GameTile splitGameTile = splitTileObject.GetComponent<GameTile>();
 
         //Reset the local position part of the new tile
@@ -462,7 +462,7 @@ public class ActionsManager : MonoBehaviour
         for (int i = 2; i < mergeShapes.Count; i++)
         {
             //Create and initialize visible parameter at the previous poisiton
-            GameObject childTileObject = Instantiate(skinManager.GetMenuShapPrefab(mergeShapes[i]), gameManager.Tower.transform) as GameObject;
+            GameObject childTileObject = Instantiate(skinManager.GetMenuShapPrefab(mergeShapes[i]), gameManager.Tower.transform);
             GameTile childGameTile = childTileObject.GetComponent<GameTile>();
 
             children.Add(childTileObject);
@@ -592,9 +592,9 @@ public class ActionsManager : MonoBehaviour
         GameTile[] childTiles = parentTile.GetComponentsInChildren<GameTile>();
 
         List<GameTile> groupTiles = new List<GameTile>();
-        foreach(GameTile go in childTiles)
+        foreach(GameTile tile in childTiles)
         {
-            groupTiles.Add(go);
+            groupTiles.Add(tile);
         }
         // The group is sorted by local Y, so groupTiles[0] is the lowest and stays as the parent.
         // The others are released from the top down, and each is inserted directly above the

@@ -48,10 +48,8 @@ public class AdManager_GoogleMethodOld : MonoBehaviour
 
     public void LoadRewardBasedAd()
     {
-        string adUnitId = string.Empty;
         // The Android unit ID is always used here, and iosAdUnitId is never read.
-        adUnitId = androidAdUnitId;
-        rewardBasedVideoAd.LoadAd(adRequest, adUnitId);
+        rewardBasedVideoAd.LoadAd(adRequest, androidAdUnitId);
     }
 
     public void ShowRewardBasedAd()

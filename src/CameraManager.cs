@@ -127,10 +127,10 @@ public class CameraManager : MonoBehaviour
 
     public void RewindEffects(bool activate)
     {
-        StartCoroutine(C_RewindEffectS(activate));
+        StartCoroutine(C_RewindEffects(activate));
     }
 
-    IEnumerator C_RewindEffectS(bool activate)
+    IEnumerator C_RewindEffects(bool activate)
     {
         // Grayscale and noise switch on or off at once; only blur and vignette fade.
         grayScale.enabled = activate;

@@ -32,7 +32,7 @@ public class GameTile : MonoBehaviour
     private IEnumerator c_Selected;
     private IEnumerator c_BlinkGroup;
     private float soundCooldown;
-    private int id;
+    private int blinkGroupTweenId;
     private Rigidbody rb;
     public int activeLevel = 1;
 
@@ -173,7 +173,7 @@ public class GameTile : MonoBehaviour
         blinking = true;
         Group.SetActive(true);
         LeanTween.alpha(Group, 1f, 0f);
-        id = LeanTween.alpha(Group, 0f, 1f).id;
+        blinkGroupTweenId = LeanTween.alpha(Group, 0f, 1f).id;
         yield return new WaitForSeconds(1f);
         Group.SetActive(false);
         blinking = false;
@@ -330,7 +330,7 @@ public class GameTile : MonoBehaviour
 
     IEnumerator C_Grouped()
     {
-        LeanTween.cancel(id);
+        LeanTween.cancel(blinkGroupTweenId);
 
         GameObject activeTile = GetSkinTile(activeLevel);
         GameObject selectionTile = GetSelectionTile(activeLevel);

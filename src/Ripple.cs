@@ -508,8 +508,8 @@ public class Ripple : MonoBehaviour
         }
         else if (type == 1)
         {
-            // Spread depth for the fan: the three copies end up varX apart from first to last.
-            float varX = Random.Range(1f, 4f);
+            // The three copies of the fan end up spreadDepth apart from first to last.
+            float spreadDepth = Random.Range(1f, 4f);
 
             int order;
 
@@ -528,9 +528,9 @@ public class Ripple : MonoBehaviour
             for (int i = 0; i < 3; i++)
             {
                 VectorLine ripple = SpawnRipple(position, points);
-                // Targets z = varX, varX/2 and 0 for i = 0, 1, 2. For example, varX = 3 gives 3,
-                // 1.5 and 0. These z targets ignore position.z, while x and y stay at position.
-                LeanTween.move(ripple.rectTransform, new Vector3(position.x, position.y, varX - varX / 2 * i), 0.5f);
+                // Targets z = spreadDepth, spreadDepth/2 and 0 for i = 0, 1, 2. For example,
+                // spreadDepth = 3 gives 3, 1.5 and 0. These z targets ignore position.z, while x and y stay at position.
+                LeanTween.move(ripple.rectTransform, new Vector3(position.x, position.y, spreadDepth - spreadDepth / 2 * i), 0.5f);
 
                 if (order == 0)
                 {

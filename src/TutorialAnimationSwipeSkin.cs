@@ -9,9 +9,9 @@ public class TutorialAnimationSwipeSkin : MonoBehaviour
     /// </summary>
     public void SwipeSkin(int dir)
     {
-        MainMenuManager mmm = GameObject.Find("GameController").GetComponent<MainMenuManager>();
+        MainMenuManager mainMenuManager = GameObject.Find("GameController").GetComponent<MainMenuManager>();
 
-        mmm.SkinSwap(dir);
+        mainMenuManager.SkinSwap(dir);
     }
     public void TutorialComplete()
     {

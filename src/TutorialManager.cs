@@ -484,8 +484,8 @@ public class TutorialManager : MonoBehaviour {
         for (int i = 0; i < groupTiles.Count; i++)
         {
             var tileIndex = gameManager.GameTiles.IndexOf(groupTiles[i]);
-            var gameTile = gameManager.GameTiles[tileIndex];
-            var newTile = Instantiate(gameTile, new Vector3(100f, 100f, 100f), gameTile.transform.localRotation, TutorialTower.transform);
+            var tileObject = gameManager.GameTiles[tileIndex];
+            var newTile = Instantiate(tileObject, new Vector3(100f, 100f, 100f), tileObject.transform.localRotation, TutorialTower.transform);
             tutorialTiles.Add(newTile);
             newTile.transform.localEulerAngles = Vector3.zero;
             newTile.tag = "TutorialTile";
@@ -493,7 +493,7 @@ public class TutorialManager : MonoBehaviour {
             var newTileComponent = newTile.GetComponent<GameTile>();
             newTileComponent.SetTileValue(newTileComponent.TileValue);
             newTileComponent.OverrideValueToCenter();
-            gameTile.GetComponent<GameTile>().Blink();
+            tileObject.GetComponent<GameTile>().Blink();
             LeanTween.moveLocal(newTile, new Vector3(groupTiles[i].transform.localPosition.x * scale, stackingHeight, 0f), 0).setEase(LeanTweenType.easeOutQuad);
             LeanTween.scale(newTile, new Vector3(scale, scale, scale), 0);
             stackingHeight += newTileComponent.TileHeight * scale;
@@ -538,8 +538,8 @@ public class TutorialManager : MonoBehaviour {
             // The shown result is twice the target's value, because the summed tiles equal the
             // target.
             mergeGameTile.ValueText.text = (mergeGameTile.TileValue * 2).ToString();
-            var mergeTile = tutorialTiles[0].transform.localPosition;
-            tutorialTiles[0].transform.localPosition = new Vector3(mergeTile.x - .001f, mergeTile.y + .0015f, -.001f);
+            var mergePosition = tutorialTiles[0].transform.localPosition;
+            tutorialTiles[0].transform.localPosition = new Vector3(mergePosition.x - .001f, mergePosition.y + .0015f, -.001f);
             for (int i = 1; i < tutorialTiles.Count; i++)
             {
                 LeanTween.moveLocalY(tutorialTiles[i], tutorialTiles[0].transform.localPosition.y, .2f * i);
@@ -555,8 +555,8 @@ public class TutorialManager : MonoBehaviour {
         {
             var mergeGameTile = tutorialTiles[tutorialTiles.Count - 1].GetComponent<GameTile>();
             mergeGameTile.ValueText.text = (mergeGameTile.TileValue * 2).ToString();
-            var mergeTile = tutorialTiles[tutorialTiles.Count - 1].transform.localPosition;
-            mergeGameTile.gameObject.transform.localPosition = new Vector3(mergeTile.x, mergeTile.y, -.001f);
+            var mergePosition = tutorialTiles[tutorialTiles.Count - 1].transform.localPosition;
+            mergeGameTile.gameObject.transform.localPosition = new Vector3(mergePosition.x, mergePosition.y, -.001f);
             LeanTween.moveLocalY(mergeGameTile.gameObject, 0, .2f);
             // The hide delays are spread across 0.2 seconds. For example, with 5 tiles each step
             // is 0.05 seconds.
